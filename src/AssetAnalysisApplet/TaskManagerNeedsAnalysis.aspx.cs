@@ -1,0 +1,30 @@
+using System;
+
+namespace Welririx.AssetManagement.NeedsAnalysis
+{
+  public class TaskManagerNeedsAnalysis : System.Web.UI.UserControl
+  {
+    private void Page_Load(object sender, System.EventArgs e)
+    {
+    }
+
+    #region Web Form Designer generated code
+    override protected void OnInit(System.EventArgs e)
+    {
+      InitializeComponent();
+
+      //- OnInit is used to read web-controls contents
+      base.OnInit(e);
+    }
+		
+    /// <summary>
+    /// Required method for Designer support - do not modify
+    /// the contents of this method with the code editor.
+    /// </summary>
+    private void InitializeComponent()
+    {    
+      this.Load += new System.EventHandler(this.Page_Load);
+    }
+    #endregion
+  }
+}

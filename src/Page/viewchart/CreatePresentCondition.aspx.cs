@@ -1,0 +1,35 @@
+using System;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Controls.Charts;
+using Welririx.AssetManagement;
+
+namespace Welririx.AssetManagement.AssetAnalysis
+{
+	public class CreatePresentCondition : Welririx.UI.Web.Controls.Page
+	{
+		protected void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.HeaderTitle = "Present Condition Chart";
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,35 @@
+namespace Welririx.AssetManagement.AssetAnalysis
+{
+	using System;
+	using Welririx.UI.Web.Controls;
+	using Welririx.UI.Web.Controls.Charts;
+	using Welririx.AssetManagement;
+
+	public class NextFromCreatePresentCondition : Page
+	{		
+		protected void Page_Load(object sender, EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.HeaderTitle = "Create Present Condition";
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,45 @@
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+using Welririx.UI.Web.Events;
+using Welririx.UI.Web.Applet;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.AssetManagement.AssetAnalysis
+{
+	/// <summary>
+	/// Summary description for BudgetAnalysisViewer.
+	/// </summary>
+	public class BudgetAnalysisViewer : InfoViewerPage
+	{
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// Put user code to initialize the page here
+                        HeaderTitle = "Budget Analysis InfoViewer";
+                }
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+            		base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

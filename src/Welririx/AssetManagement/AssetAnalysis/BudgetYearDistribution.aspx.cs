@@ -1,0 +1,39 @@
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+namespace Welririx.AssetManagement.AssetAnalysis
+{
+	/// <summary>
+	/// Summary description for BudgetYearDistribution.
+	/// </summary>
+	public class BudgetYearDistribution : Welririx.UI.Web.Controls.Page
+	{
+		protected void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			HeaderTitle = "Budget Year Distribution";
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+	}
+}
