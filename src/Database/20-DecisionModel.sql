@@ -1,0 +1,6 @@
+-- Asset Analysis: decision models.
+CREATE TABLE DecisionModel (
+	DecisionModelKey INTEGER PRIMARY KEY,
+	Name TEXT NOT NULL UNIQUE,
+	Description TEXT
+);
