@@ -18,9 +18,9 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			File = Path.Combine(Path.GetTempPath(), "aa-test-" + Guid.NewGuid().ToString("N") + ".db");
 			string bin = AppDomain.CurrentDomain.BaseDirectory;
 			ServerApplication.Path = bin;
-			Database.Configure(File, Path.Combine(bin, "Schema"));
+			SqlDatabase.Configure(File, Path.Combine(bin, "Schema"));
 		}
-		public void Dispose() { try { System.IO.File.Delete(File); } catch (IOException) { } }
+		public void Dispose() { try { global::System.IO.File.Delete(File); } catch (IOException) { } }
 	}
 
 	public abstract class AppletTest : IClassFixture<FreshDatabase>
@@ -30,7 +30,7 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 
 		protected AppletTest(FreshDatabase db)
 		{
-			Database.Configure(db.File, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema"));
+			SqlDatabase.Configure(db.File, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema"));
 			Host = new AppletHost { WebRoot = WebRoot() };
 		}
 
@@ -42,7 +42,7 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 		}
 
 		protected string View { get { return Host.CurrentPage == null ? null : Host.CurrentPage.ViewPage; } }
-		protected static object Scalar(string sql, params object[] args) { return Database.Scalar(sql, args); }
-		protected static long Count(string sql, params object[] args) { return Convert.ToInt64(Database.Scalar(sql, args)); }
+		protected static object Scalar(string sql, params object[] args) { return SqlDatabase.Scalar(sql, args); }
+		protected static long Count(string sql, params object[] args) { return Convert.ToInt64(SqlDatabase.Scalar(sql, args)); }
 	}
 }

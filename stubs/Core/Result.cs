@@ -72,12 +72,12 @@ namespace Welririx.Core
 		public static double CastToDouble(object o)
 		{
 			if (o == null || o is DBNull) return 0;
-			if (o is IConvertible && !(o is string)) return System.Convert.ToDouble(o, CultureInfo.InvariantCulture);
+			if (o is IConvertible && !(o is string)) return global::System.Convert.ToDouble(o, CultureInfo.InvariantCulture);
 			double d;
 			return double.TryParse(o.ToString().Trim(), NumberStyles.Any, CultureInfo.InvariantCulture, out d) ? d : 0;
 		}
 		public static decimal CastToDecimal(object o) { return (decimal)CastToDouble(o); }
-		public static string CastToString(object o) { return o == null || o is DBNull ? "" : System.Convert.ToString(o, CultureInfo.InvariantCulture); }
+		public static string CastToString(object o) { return o == null || o is DBNull ? "" : global::System.Convert.ToString(o, CultureInfo.InvariantCulture); }
 		public static bool CastToBool(object o)
 		{
 			if (o == null || o is DBNull) return false;
@@ -110,13 +110,13 @@ namespace Welririx.Core
 		public static Result LoadXMLDomFromFile(string path, out XmlDocument doc)
 		{
 			doc = new XmlDocument();
-			try { doc.Load(path.Replace('\\', System.IO.Path.DirectorySeparatorChar)); return Result.Success; }
+			try { doc.Load(path.Replace('\\', global::System.IO.Path.DirectorySeparatorChar)); return Result.Success; }
 			catch (Exception e) { return new Result(e); }
 		}
 		public static Result LoadXMLDomFromFile<T>(string path, ref T doc) where T : XmlDocument, new()
 		{
 			doc = new T();
-			try { doc.Load(path.Replace('\\', System.IO.Path.DirectorySeparatorChar)); return Result.Success; }
+			try { doc.Load(path.Replace('\\', global::System.IO.Path.DirectorySeparatorChar)); return Result.Success; }
 			catch (Exception e) { return new Result(e); }
 		}
 	}

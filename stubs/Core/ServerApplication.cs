@@ -22,7 +22,7 @@ namespace Welririx.Core
 				if (s_path == null)
 				{
 					string b = AppDomain.CurrentDomain.BaseDirectory;
-					s_path = File.Exists(System.IO.Path.Combine(b, "Strings.xml")) ? b : System.IO.Path.Combine(b, "bin");
+					s_path = File.Exists(global::System.IO.Path.Combine(b, "Strings.xml")) ? b : global::System.IO.Path.Combine(b, "bin");
 				}
 				return s_path;
 			}
@@ -49,10 +49,10 @@ namespace Welririx.Core
 					// The module's assembly may not be loaded yet: load the Welririx assemblies beside this one.
 					s_loaded = true;
 					string dir = AppDomain.CurrentDomain.BaseDirectory;
-					if (!File.Exists(System.IO.Path.Combine(dir, "Welririx.Platform.dll"))) dir = System.IO.Path.Combine(dir, "bin");
+					if (!File.Exists(global::System.IO.Path.Combine(dir, "Welririx.Platform.dll"))) dir = global::System.IO.Path.Combine(dir, "bin");
 					var names = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
 					foreach (string f in Directory.GetFiles(dir, "Welririx*.dll"))
-						if (!names.Contains(System.IO.Path.GetFileNameWithoutExtension(f))) Assembly.Load(AssemblyName.GetAssemblyName(f));
+						if (!names.Contains(global::System.IO.Path.GetFileNameWithoutExtension(f))) Assembly.Load(AssemblyName.GetAssemblyName(f));
 					t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(moniker, false)).FirstOrDefault(x => x != null);
 				}
 				if (t != null) s_types[moniker] = t;
@@ -95,7 +95,7 @@ namespace Welririx.Core
 				if (m_strings == null)
 				{
 					var d = new Dictionary<string, string>();
-					string f = System.IO.Path.Combine(ServerApplication.Path, "Strings.xml");
+					string f = global::System.IO.Path.Combine(ServerApplication.Path, "Strings.xml");
 					if (File.Exists(f))
 					{
 						var doc = new XmlDocument();
@@ -133,7 +133,7 @@ namespace Welririx.Core
 		public Welririx.Core.Configuration.LinearUnit GetLinearUnit(string name)
 		{
 			var doc = new XmlDocument();
-			string f = System.IO.Path.Combine(ServerApplication.Path, "AssetManagement.config");
+			string f = global::System.IO.Path.Combine(ServerApplication.Path, "AssetManagement.config");
 			if (!File.Exists(f)) return null;
 			doc.Load(f);
 			foreach (XmlElement e in doc.SelectNodes("//UNITSOFMEASURE/UOM"))

@@ -32,7 +32,7 @@ namespace Welririx.Search
 			var ops = new DBOperativeCollection();
 			foreach (var eb in Page.WxControls().OfType<EditBox>().Where(e => e.Criteria != null))
 			{
-				string v = Converter.CastToString(GetControlValue(eb.ID)).Trim();
+				string v = Welririx.Core.Converter.CastToString(GetControlValue(eb.ID)).Trim();
 				if (v.Length == 0) continue;
 				ops.Add(new IDOperativeByCommonID("", eb.Criteria, ComparisonOperator.Like, "%" + v + "%"));
 			}

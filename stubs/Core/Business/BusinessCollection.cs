@@ -139,20 +139,20 @@ namespace Welririx.Core.Business
 				var map = ItemMap;
 				string sql = "SELECT t.* FROM " + map.Table + " t" + (where.Count > 0 ? " WHERE " + string.Join(" AND ", where) : "")
 					+ " ORDER BY " + (order.Count > 0 ? string.Join(",", order.Select(o => o.Contains(".") || o.Contains("(") ? o : "t." + o)) + "," : "") + "t." + map.Key.Name;
-				var rows = Database.Query(sql, args.ToArray());
+				var rows = SqlDatabase.Query(sql, args.ToArray());
 				Clear();
-				foreach (System.Data.DataRow row in rows.Rows)
+				foreach (global::System.Data.DataRow row in rows.Rows)
 				{
 					var item = (T)ServerApplication.NewComponent(typeof(T));
 					var d = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-					foreach (System.Data.DataColumn c in rows.Columns) d[c.ColumnName] = row[c] is DBNull ? null : row[c];
+					foreach (global::System.Data.DataColumn c in rows.Columns) d[c.ColumnName] = row[c] is DBNull ? null : row[c];
 					if (prepare != null) prepare(item);
 					((BusinessComponent)(object)item).Fill(d, depth);
 					m_items.Add(item);
 				}
 				return m_items.Count == 0 ? Result.NoDataFound : Result.Success;
 			}
-			catch (Exception e) { return Database.ToResult(e); }
+			catch (Exception e) { return SqlDatabase.ToResult(e); }
 		}
 		#endregion
 

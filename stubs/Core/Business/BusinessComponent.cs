@@ -118,7 +118,7 @@ namespace Welririx.Core.Business
 
 		public static Result Begin()
 		{
-			if (t_depth++ == 0) { t_cn = Database.Open(); t_tx = t_cn.BeginTransaction(); }
+			if (t_depth++ == 0) { t_cn = SqlDatabase.Open(); t_tx = t_cn.BeginTransaction(); }
 			return Result.Success;
 		}
 		public static Result Commit()
@@ -139,7 +139,7 @@ namespace Welririx.Core.Business
 		public static T Run<T>(Func<SqliteConnection, T> work)
 		{
 			if (t_cn != null) return work(t_cn);
-			using (var cn = Database.Open()) return work(cn);
+			using (var cn = SqlDatabase.Open()) return work(cn);
 		}
 	}
 
@@ -197,7 +197,7 @@ namespace Welririx.Core.Business
 			{
 				var row = Transaction.Run(cn =>
 				{
-					using (var cmd = Database.Command(cn, "SELECT * FROM " + Map.Table + " WHERE " + where + " LIMIT 1", args))
+					using (var cmd = SqlDatabase.Command(cn, "SELECT * FROM " + Map.Table + " WHERE " + where + " LIMIT 1", args))
 					using (var rd = cmd.ExecuteReader())
 					{
 						if (!rd.Read()) return null;
@@ -209,7 +209,7 @@ namespace Welririx.Core.Business
 				if (row == null) return Result.NoDataFound;
 				return Fill(row, depth);
 			}
-			catch (Exception e) { return Database.ToResult(e); }
+			catch (Exception e) { return SqlDatabase.ToResult(e); }
 		}
 
 		/// <summary>Sets the properties from a row; references are loaded a few levels deep, child collections only at the top.</summary>
@@ -259,12 +259,12 @@ namespace Welririx.Core.Business
 				Transaction.Run(cn =>
 				{
 					if (PrimaryKey <= 1)
-						using (var cmd = Database.Command(cn, "SELECT COALESCE(MAX(" + m.Key.Name + "),1)+1 FROM " + m.Table, null))
+						using (var cmd = SqlDatabase.Command(cn, "SELECT COALESCE(MAX(" + m.Key.Name + "),1)+1 FROM " + m.Table, null))
 							PrimaryKey = Converter.CastToInt(cmd.ExecuteScalar());
 					var cols = new List<string> { m.Key.Name }; var args = new List<object> { PrimaryKey };
 					foreach (var p in m.Fields) { cols.Add(ComponentMap.ColumnOf(p)); args.Add(ToDb(p.GetValue(this, null))); }
 					string sql = "INSERT INTO " + m.Table + " (" + string.Join(",", cols) + ") VALUES (" + string.Join(",", cols.Select((c, i) => "@p" + i)) + ")";
-					using (var cmd = Database.Command(cn, sql, args)) cmd.ExecuteNonQuery();
+					using (var cmd = SqlDatabase.Command(cn, sql, args)) cmd.ExecuteNonQuery();
 					return 0;
 				});
 				Result r = SaveChildren();
@@ -273,7 +273,7 @@ namespace Welririx.Core.Business
 				IsLoaded = true;
 				return Result.Success;
 			}
-			catch (Exception e) { Transaction.Rollback(); return Database.ToResult(e); }
+			catch (Exception e) { Transaction.Rollback(); return SqlDatabase.ToResult(e); }
 		}
 
 		public virtual Result Update()
@@ -289,7 +289,7 @@ namespace Welririx.Core.Business
 					var sets = m.Fields.Select(p => { args.Add(ToDb(p.GetValue(this, null))); return ComponentMap.ColumnOf(p) + " = @p" + (args.Count - 1); }).ToList();
 					args.Add(PrimaryKey);
 					if (sets.Count > 0)
-						using (var cmd = Database.Command(cn, "UPDATE " + m.Table + " SET " + string.Join(",", sets) + " WHERE " + m.Key.Name + " = @p" + (args.Count - 1), args))
+						using (var cmd = SqlDatabase.Command(cn, "UPDATE " + m.Table + " SET " + string.Join(",", sets) + " WHERE " + m.Key.Name + " = @p" + (args.Count - 1), args))
 							cmd.ExecuteNonQuery();
 					return 0;
 				});
@@ -298,7 +298,7 @@ namespace Welririx.Core.Business
 				Transaction.Commit();
 				return Result.Success;
 			}
-			catch (Exception e) { Transaction.Rollback(); return Database.ToResult(e); }
+			catch (Exception e) { Transaction.Rollback(); return SqlDatabase.ToResult(e); }
 		}
 
 		private Result SaveChildren()
@@ -321,13 +321,13 @@ namespace Welririx.Core.Business
 				var m = Map;
 				int n = Transaction.Run(cn =>
 				{
-					using (var cmd = Database.Command(cn, "DELETE FROM " + m.Table + " WHERE " + m.Key.Name + " = @p0", new object[] { PrimaryKey }))
+					using (var cmd = SqlDatabase.Command(cn, "DELETE FROM " + m.Table + " WHERE " + m.Key.Name + " = @p0", new object[] { PrimaryKey }))
 						return cmd.ExecuteNonQuery();
 				});
 				IsLoaded = false;
 				return n == 0 ? Result.NoDataFound : Result.Success;
 			}
-			catch (Exception e) { return Database.ToResult(e); }
+			catch (Exception e) { return SqlDatabase.ToResult(e); }
 		}
 		#endregion
 
@@ -376,9 +376,9 @@ namespace Welririx.Core.Business
 			var c = v as IComponent;
 			if (c != null) return c.PrimaryKey > 1 ? (object)c.PrimaryKey : null;
 			if (v is bool) return (bool)v ? 1 : 0;
-			if (v is Enum) return System.Convert.ToInt32(v);
+			if (v is Enum) return global::System.Convert.ToInt32(v);
 			if (v is DateTime) return ((DateTime)v).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-			if (v is decimal) return System.Convert.ToDouble(v);
+			if (v is decimal) return global::System.Convert.ToDouble(v);
 			return v;
 		}
 
@@ -396,7 +396,7 @@ namespace Welririx.Core.Business
 			if (t == typeof(decimal)) return Converter.CastToDecimal(v);
 			if (t == typeof(DateTime)) return v is DateTime ? v : DateTime.Parse(v.ToString(), CultureInfo.InvariantCulture);
 			if (t.IsEnum) return v is string && !char.IsDigit(((string)v)[0]) ? Enum.Parse(t, (string)v) : Enum.ToObject(t, Converter.CastToInt(v));
-			return System.Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
+			return global::System.Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
 		}
 		#endregion
 	}

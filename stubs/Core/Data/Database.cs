@@ -9,7 +9,7 @@ using Mono.Data.Sqlite;
 namespace Welririx.Core.Data
 {
 	/// <summary>One SQLite file, created from the schema files (*.sql, run in name order) when it is missing.</summary>
-	public static class Database
+	public static class SqlDatabase
 	{
 		private static readonly object s_lock = new object();
 		public static string FilePath { get; private set; }

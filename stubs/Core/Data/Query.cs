@@ -47,9 +47,9 @@ namespace Welririx.Core.Data.Mapping
 namespace Welririx.Core.Data.Paging
 {
 	/// <summary>A page of rows from a report query.</summary>
-	public class DataSetPager : System.Data.DataSet
+	public class DataSetPager : global::System.Data.DataSet
 	{
 		public DataSetPager() { }
-		public DataSetPager(System.Data.DataTable table) { Tables.Add(table); }
+		public DataSetPager(global::System.Data.DataTable table) { Tables.Add(table); }
 	}
 }

@@ -121,7 +121,7 @@ namespace Welririx.UI.Web
 			if (applet == null || CurrentPage == null) return;
 			foreach (var c in CurrentPage.WxControls().OfType<IWxControl>())
 			{
-				var ctl = (System.Web.UI.Control)c;
+				var ctl = (global::System.Web.UI.Control)c;
 				if (c is Grid || ctl.ID == null) continue;
 				object v = c.GetValue();
 				applet.VContext.ControlValues[ctl.ID] = v;
@@ -165,10 +165,10 @@ namespace Welririx.UI.Web
 			page.Host = this;
 			var applet = Top;
 			if (applet == null) return;
-			page.ViewPage = System.IO.Path.GetFileName(applet.ViewUrl ?? "");
+			page.ViewPage = global::System.IO.Path.GetFileName(applet.ViewUrl ?? "");
 			foreach (var c in page.WxControls().OfType<IWxControl>())
 			{
-				var ctl = (System.Web.UI.Control)c;
+				var ctl = (global::System.Web.UI.Control)c;
 				var g = c as Grid;
 				if (g != null) { g.State = applet.GridStateFor(g); continue; }
 				if (!initial || ctl.ID == null) continue;
@@ -215,7 +215,7 @@ namespace Welririx.UI.Web
 		public static object GetPath(object o, string path)
 		{
 			if (path == null) return null;
-			var dr = o as System.Data.DataRow;
+			var dr = o as global::System.Data.DataRow;
 			if (dr != null) return dr.Table.Columns.Contains(path) ? dr[path] : null;
 			foreach (var part in path.Split('.'))
 			{

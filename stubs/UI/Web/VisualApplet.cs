@@ -176,7 +176,7 @@ namespace Welririx.UI.Web
 		}
 		public Result SetControlAttribute(string id, string attribute, object value)
 		{
-			var c = FindControl(id) as System.Web.UI.Control;
+			var c = FindControl(id) as global::System.Web.UI.Control;
 			if (c == null) return Result.NoDataFound;
 			var p = c.GetType().GetProperty(attribute);
 			if (p != null) p.SetValue(c, Core.Business.BusinessComponent.Convert(value, p.PropertyType), null);
@@ -196,10 +196,10 @@ namespace Welririx.UI.Web
 			bool ok = true;
 			foreach (var c in Page.WxControls().OfType<IWxControl>().Where(c => c.Required))
 			{
-				object v = GetControlValue(((System.Web.UI.Control)c).ID);
+				object v = GetControlValue(((global::System.Web.UI.Control)c).ID);
 				if (v == null || v.ToString().Trim().Length == 0 || (c is DropDownBox && v.ToString() == "0"))
 				{
-					Host.ValidationMessages[((System.Web.UI.Control)c).ID] = ServerApplication.Strings.LoadLocalString("Required", this);
+					Host.ValidationMessages[((global::System.Web.UI.Control)c).ID] = ServerApplication.Strings.LoadLocalString("Required", this);
 					ok = false;
 				}
 			}
@@ -231,7 +231,7 @@ namespace Welririx.UI.Web
 		public Result ZoomRow(string gridId, string key)
 		{
 			var g = FindControl(gridId) as Grid;
-			return g == null || string.IsNullOrEmpty(g.ZoomApplet) ? Result.NoDataFound : CallChildApplet(g.ZoomApplet, null, Converter.CastToInt(key));
+			return g == null || string.IsNullOrEmpty(g.ZoomApplet) ? Result.NoDataFound : CallChildApplet(g.ZoomApplet, null, Welririx.Core.Converter.CastToInt(key));
 		}
 		#endregion
 

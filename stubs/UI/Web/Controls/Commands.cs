@@ -91,7 +91,7 @@ namespace Welririx.UI.Web.Controls
 		private readonly List<DropDownItem> m_items = new List<DropDownItem>();
 		public CmdSetDropDownBoxSelections(string id) { m_id = id; }
 		public void AddSelection(string text, string value) { m_items.Add(new DropDownItem(text, value)); }
-		public void AddSelection(string text, object value) { m_items.Add(new DropDownItem(text, Converter.CastToString(value))); }
+		public void AddSelection(string text, object value) { m_items.Add(new DropDownItem(text, Welririx.Core.Converter.CastToString(value))); }
 		public override void Apply(Page page)
 		{
 			var d = page.FindWxControl(m_id) as DropDownBox;

@@ -21,7 +21,7 @@ namespace Welririx.UI.Web.Controls
 
 	internal static class Wx
 	{
-		public static string Enc(object o) { return HttpUtility.HtmlEncode(Converter.CastToString(o)); }
+		public static string Enc(object o) { return HttpUtility.HtmlEncode(Welririx.Core.Converter.CastToString(o)); }
 		public static void Validation(HtmlTextWriter w, Control c)
 		{
 			var page = c.Page as Page;
@@ -55,12 +55,12 @@ namespace Welririx.UI.Web.Controls
 
 		public object GetValue()
 		{
-			if (string.Equals(DataType, "Number", StringComparison.OrdinalIgnoreCase)) return Converter.CastToDouble(Text);
+			if (string.Equals(DataType, "Number", StringComparison.OrdinalIgnoreCase)) return Welririx.Core.Converter.CastToDouble(Text);
 			return Text;
 		}
 		public void SetValue(object value)
 		{
-			Text = value is double ? ((double)value).ToString(CultureInfo.InvariantCulture) : value is decimal ? ((decimal)value).ToString(CultureInfo.InvariantCulture) : Converter.CastToString(value);
+			Text = value is double ? ((double)value).ToString(CultureInfo.InvariantCulture) : value is decimal ? ((decimal)value).ToString(CultureInfo.InvariantCulture) : Welririx.Core.Converter.CastToString(value);
 		}
 		protected override void Render(HtmlTextWriter w)
 		{
@@ -97,7 +97,7 @@ namespace Welririx.UI.Web.Controls
 		public object GetValue() { return SelectedItem == null ? (Items.Count == 0 ? null : "") : SelectedValue; }
 		public void SetValue(object value)
 		{
-			string v = Converter.CastToString(value);
+			string v = Welririx.Core.Converter.CastToString(value);
 			var item = Items.FindByValue(v);
 			ClearSelection();
 			if (item != null) item.Selected = true;
@@ -113,13 +113,13 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	public class CheckBox : System.Web.UI.WebControls.CheckBox, IWxControl
+	public class CheckBox : global::System.Web.UI.WebControls.CheckBox, IWxControl
 	{
 		public string Bind { get; set; }
 		public bool Required { get; set; }
 		public string OnChange { get; set; }
 		public object GetValue() { return Checked; }
-		public void SetValue(object value) { Checked = Converter.CastToBool(value); }
+		public void SetValue(object value) { Checked = Welririx.Core.Converter.CastToBool(value); }
 		protected override void Render(HtmlTextWriter w)
 		{
 			w.Write("<div class=\"field\">");
@@ -142,12 +142,12 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	public class Label : System.Web.UI.WebControls.Label, IWxControl
+	public class Label : global::System.Web.UI.WebControls.Label, IWxControl
 	{
 		public string Bind { get; set; }
 		public bool Required { get; set; }
 		public object GetValue() { return Text; }
-		public void SetValue(object value) { Text = Converter.CastToString(value); }
+		public void SetValue(object value) { Text = Welririx.Core.Converter.CastToString(value); }
 	}
 
 	/// <summary>Plain containers.</summary>

@@ -88,7 +88,7 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Rebuilds the rows from the bound collection (or keeps the added data), keeping the selection.</summary>
 		public Result Refresh(bool b)
 		{
-			var selected = new HashSet<string>(Rows.Where(r => r.Selected).Select(r => Converter.CastToString(r.Key)));
+			var selected = new HashSet<string>(Rows.Where(r => r.Selected).Select(r => Welririx.Core.Converter.CastToString(r.Key)));
 			var src = Source;
 			if (src != null)
 			{
@@ -102,7 +102,7 @@ namespace Welririx.UI.Web.Controls
 				}
 			}
 			else if (m_data != null) Fill(m_data);
-			foreach (var r in Rows) r.Selected = r.Selected || selected.Contains(Converter.CastToString(r.Key));
+			foreach (var r in Rows) r.Selected = r.Selected || selected.Contains(Welririx.Core.Converter.CastToString(r.Key));
 			return Result.Success;
 		}
 
@@ -147,13 +147,13 @@ namespace Welririx.UI.Web.Controls
 		}
 		public Result SelectRowByKey(object key, bool selected)
 		{
-			foreach (var r in Rows.Where(r => Converter.CastToString(r.Key) == Converter.CastToString(key))) r.Selected = selected;
+			foreach (var r in Rows.Where(r => Welririx.Core.Converter.CastToString(r.Key) == Welririx.Core.Converter.CastToString(key))) r.Selected = selected;
 			return Result.Success;
 		}
 		public void SelectRows(IEnumerable<string> keys)
 		{
 			var set = new HashSet<string>(keys);
-			foreach (var r in Rows) r.Selected = set.Contains(Converter.CastToString(r.Key));
+			foreach (var r in Rows) r.Selected = set.Contains(Welririx.Core.Converter.CastToString(r.Key));
 		}
 		public Result AcceptEdits() { AddedRows.Clear(); DeletedKeys.Clear(); return Result.Success; }
 
@@ -170,7 +170,7 @@ namespace Welririx.UI.Web.Controls
 
 	/// <summary>A grid: rows from a bound CompList collection, AddData or AddRow; columns are GridColumn children.</summary>
 	[ParseChildren(false)]
-	public class Grid : System.Web.UI.WebControls.WebControl, IWxControl
+	public class Grid : global::System.Web.UI.WebControls.WebControl, IWxControl
 	{
 		public string Bind { get; set; }
 		public bool Required { get; set; }

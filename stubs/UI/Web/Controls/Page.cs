@@ -11,7 +11,7 @@ using Welririx.Core;
 
 namespace Welririx.UI.Web.Controls
 {
-	public class Page : System.Web.UI.Page
+	public class Page : global::System.Web.UI.Page
 	{
 		public string HeaderTitle { get; set; }
 		/// <summary>The bare file name of the current view.</summary>
@@ -97,16 +97,16 @@ namespace Welririx.UI.Web.Controls
 				foreach (var row in gs.Rows)
 					foreach (var cell in row.Cells)
 					{
-						string v = Request.Form[g.ID + "$" + Converter.CastToString(row.Key) + "$" + cell.Column.ID];
-						if (v == null || v == Converter.CastToString(cell.Value)) continue;
+						string v = Request.Form[g.ID + "$" + Welririx.Core.Converter.CastToString(row.Key) + "$" + cell.Column.ID];
+						if (v == null || v == Welririx.Core.Converter.CastToString(cell.Value)) continue;
 						cell.Value = v; edited = true;
-						if (row.Item != null && !(row.Item is System.Data.DataRow)) Binder.SetPath(row.Item, cell.Column.Bind, v);
+						if (row.Item != null && !(row.Item is global::System.Data.DataRow)) Binder.SetPath(row.Item, cell.Column.Bind, v);
 					}
 				if (edited && applet is InfoViewerApplet) ((InfoViewerApplet)applet).RunGridHook("update", gs);
 				string up = Request.Form[g.ID + "$up"];
 				if (up != null && g.OrderProperty != null)
 				{
-					int i = gs.Rows.FindIndex(r => Converter.CastToString(r.Key) == up);
+					int i = gs.Rows.FindIndex(r => Welririx.Core.Converter.CastToString(r.Key) == up);
 					if (i > 0) { var r = gs.Rows[i]; gs.Rows.RemoveAt(i); gs.Rows.Insert(i - 1, r); }
 					for (int n = 0; n < gs.Rows.Count; n++) Binder.SetPath(gs.Rows[n].Item, g.OrderProperty, n + 1);
 					handler = "GridRearrangeClosed";
@@ -161,7 +161,7 @@ namespace Welririx.UI.Web.Controls
 				uc.ID = "view";
 				form.Controls.Add(uc);
 				var hdr = uc.GetType().GetProperty("HeaderTitle");
-				HeaderTitle = host.Top.WindowTitle ?? System.IO.Path.GetFileNameWithoutExtension(host.Top.ViewUrl);
+				HeaderTitle = host.Top.WindowTitle ?? global::System.IO.Path.GetFileNameWithoutExtension(host.Top.ViewUrl);
 			}
 			WebApplication.LoadTabs(this, host);
 		}
@@ -169,7 +169,7 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>The start page: the module's applets started from the platform's menu (appSettings "menu:Title" = moniker).</summary>
-	public class StartPage : System.Web.UI.Page
+	public class StartPage : global::System.Web.UI.Page
 	{
 		protected override void OnLoad(EventArgs e)
 		{
@@ -206,7 +206,7 @@ namespace Welririx.UI.Web.Controls
 			{
 				if (s_started) return;
 				ServerApplication.Path = ctx.Server.MapPath("~/bin");
-				Core.Data.Database.Configure(ctx.Server.MapPath("~/App_Data/welririx.db"), ctx.Server.MapPath("~/bin/Schema"));
+				Core.Data.SqlDatabase.Configure(ctx.Server.MapPath("~/App_Data/welririx.db"), ctx.Server.MapPath("~/bin/Schema"));
 				s_started = true;
 			}
 		}
@@ -232,7 +232,7 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>Loads the user controls the applet put into tabs.</summary>
-		public static void LoadTabs(System.Web.UI.Page page, AppletHost host)
+		public static void LoadTabs(global::System.Web.UI.Page page, AppletHost host)
 		{
 			foreach (var t in host.Tabs)
 			{
