@@ -58,7 +58,7 @@ namespace Welririx.UI.Web
 		public VContext Context { get { return VContext; } }
 		public Welririx.UI.Web.Controls.Page Page { get { return Host == null ? null : Host.CurrentPage; } }
 		public string PagePath { get { return Host == null ? "" : Host.PagePath; } }
-		public virtual string PageUrl { get { return ViewUrl; } set { } }
+		protected virtual string PageUrl { get { return ViewUrl; } }
 
 		public VisualApplet()
 		{
