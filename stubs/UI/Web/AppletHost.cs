@@ -21,7 +21,8 @@ namespace Welririx.UI.Web
 		public readonly Dictionary<string, string> ValidationMessages = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		public readonly List<object> Commands = new List<object>();
 		public readonly List<string> PageMessages = new List<string>();
-		public readonly Dictionary<string, string> Tabs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>The user controls the top applet put into tabs, by tab id.</summary>
+		public Dictionary<string, string> Tabs { get { return Top == null ? new Dictionary<string, string>() : Top.Tabs; } }
 		public CmdShowMessageBox MessageBox;
 		public bool ViewChanged;
 		public Welririx.UI.Web.Controls.Page CurrentPage;
@@ -34,7 +35,7 @@ namespace Welririx.UI.Web
 		/// <summary>Starts an applet from the menu: a new stack with that applet on it.</summary>
 		public Result Launch(string moniker, params object[] args)
 		{
-			Stack.Clear(); Tabs.Clear(); MessageBox = null; ValidationMessages.Clear(); Commands.Clear(); PageMessages.Clear();
+			Stack.Clear(); MessageBox = null; ValidationMessages.Clear(); Commands.Clear(); PageMessages.Clear();
 			Result r = Start(null, moniker, null, args ?? new object[0]);
 			if (WebRoot != null) ShowVirtual();
 			return r;

@@ -45,6 +45,7 @@ namespace Welririx.UI.Web
 		internal EventDelegate Callback;
 		internal readonly Stack<string> m_viewStack = new Stack<string>();
 		internal readonly Dictionary<string, GridState> m_grids = new Dictionary<string, GridState>(StringComparer.OrdinalIgnoreCase);
+		internal readonly Dictionary<string, string> Tabs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		public string ViewUrl { get; internal set; }
 		public string WindowTitle { get; internal set; }
 		public bool IsClosed { get; internal set; }
@@ -296,7 +297,7 @@ namespace Welririx.UI.Web
 		/// <summary>Shows a user control in a tab.</summary>
 		public Result FillTab(string sourceId, string tabId, string url)
 		{
-			Host.Tabs[tabId] = url;
+			Tabs[tabId] = url;
 			Host.ViewChanged = true;
 			return Result.Success;
 		}

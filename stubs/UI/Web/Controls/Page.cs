@@ -39,6 +39,12 @@ namespace Welririx.UI.Web.Controls
 		public Control FindWxControl(string id) { return WxControls().FirstOrDefault(c => c.ID == id); }
 
 		#region Web request cycle
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			if (Context != null && Context.Session != null) WebApplication.LoadTabs(this, WebApplication.HostOf(Context));
+		}
+
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
@@ -152,7 +158,6 @@ namespace Welririx.UI.Web.Controls
 	{
 		protected override void OnInit(EventArgs e)
 		{
-			base.OnInit(e);
 			var host = WebApplication.HostOf(Context);
 			var form = WxControls().OfType<HtmlForm>().FirstOrDefault();
 			if (host.Top != null && form != null && host.Top.ViewUrl != null && host.Top.ViewUrl.EndsWith(".ascx"))
@@ -160,10 +165,9 @@ namespace Welririx.UI.Web.Controls
 				var uc = LoadControl("~" + host.Top.ViewUrl);
 				uc.ID = "view";
 				form.Controls.Add(uc);
-				var hdr = uc.GetType().GetProperty("HeaderTitle");
 				HeaderTitle = host.Top.WindowTitle ?? global::System.IO.Path.GetFileNameWithoutExtension(host.Top.ViewUrl);
 			}
-			WebApplication.LoadTabs(this, host);
+			base.OnInit(e);
 		}
 		protected override bool IsCurrentView() { return Host.Top.ViewUrl != null && Host.Top.ViewUrl.EndsWith(".ascx"); }
 	}
