@@ -25,6 +25,8 @@ namespace Welririx.Core
 		public ResultSeverity Severity { get; private set; }
 		public string Message { get; private set; }
 		public Exception Exception { get; private set; }
+		/// <summary>The component property a validation failure is about: the page shows the message at the control bound to it.</summary>
+		public string Property { get; set; }
 
 		public Result(long code, ResultSeverity severity, string message, Exception exception)
 		{

@@ -1,7 +1,6 @@
 using System;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 
 namespace Welririx.AssetManagement.AssetAnalysis

@@ -2,7 +2,6 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Data.Mapping;
-using Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
@@ -261,15 +260,15 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
             //- There should really only be one
 
-            IPredictiveCurvePoint l_tpnt = 
-                (IPredictiveCurvePoint)((IPredictiveCurve) CompList.GetByID(m_CURVE)).PredictiveCurvePoints;
+            foreach (IPredictiveCurvePoint l_tpnt in 
+                ((IPredictiveCurve) CompList.GetByID(m_CURVE)).PredictiveCurvePoints)
 
             if (l_tpnt != null)
             {
                 l_result += l_tpnt.ValidatePoint();
                 if (l_saveOK)
                 {
-                    l_result = l_tpnt.Add();
+                    l_result = l_tpnt.Update();
                     if ( l_result.IsSuccess )
                     {
                     }

@@ -140,8 +140,23 @@ namespace Welririx.UI.Web
 			applet.VContext.SourceID = handler;
 			Result r = Invoke(applet, handler, args);
 			if (!r.IsSuccess && r.Code != 404 && r.Exception != null) PageMessages.Add(r.Message);
+			if (!r.IsSuccess && r.Property != null && CurrentPage != null) ShowAtBoundControl(r.Property, r.Message);
 			if (WebRoot != null && ViewChanged) ShowVirtual();
 			return r;
+		}
+
+		private void ShowAtBoundControl(string property, string message)
+		{
+			foreach (var c in CurrentPage.WxControls().OfType<IWxControl>())
+			{
+				var g = c as Grid;
+				if (g != null ? g.State != null && g.State.Columns.Any(col => col.Bind == property) : c.Bind != null && (c.Bind == property || c.Bind.EndsWith("." + property)))
+				{
+					string id = ((global::System.Web.UI.Control)c).ID;
+					if (!ValidationMessages.ContainsKey(id)) ValidationMessages[id] = message;
+					return;
+				}
+			}
 		}
 
 		/// <summary>A message-box button: the box's delegate gets the button's name.</summary>
@@ -175,7 +190,7 @@ namespace Welririx.UI.Web
 				if (applet.VContext.ControlValues.Contains(ctl.ID)) c.SetValue(applet.VContext.ControlValues[ctl.ID]);
 				else if (!string.IsNullOrEmpty(c.Bind)) c.SetValue(Binder.Get(applet.CompList, c.Bind));
 			}
-			if (initial) { applet.InitialLoad(); foreach (var tab in Tabs.Keys.ToList()) applet.InitialLoad(tab); }
+			if (initial) applet.RunInitialLoad(Tabs.Keys.ToList());
 			ViewChanged = false;
 		}
 

@@ -71,8 +71,9 @@ namespace Welririx.UI.Web
 		protected virtual Result SetDefaultValues() { return Result.Success; }
 		internal Result RunSetDefaultValues() { return SetDefaultValues(); }
 		public virtual Result InitView() { return Result.Success; }
-		public virtual Result InitialLoad() { return Result.Success; }
-		public virtual Result InitialLoad(string id) { return Result.Success; }
+		protected virtual Result InitialLoad() { return Result.Success; }
+		protected virtual Result InitialLoad(string id) { return Result.Success; }
+		internal void RunInitialLoad(IEnumerable<string> tabs) { InitialLoad(); foreach (var tab in tabs) InitialLoad(tab); }
 		protected virtual void CleanUpStateSettings() { }
 		internal void RunCleanUp() { CleanUpStateSettings(); }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }
@@ -284,9 +285,35 @@ namespace Welririx.UI.Web
 		public virtual Result InfoNextButtonClicked(object sender, bool b) { return Result.Success; }
 		public virtual Result InfoPreviousButtonClicked(object sender, bool b) { return Result.Success; }
 		public virtual Result InfoEditButtonClicked(string s) { return Result.Success; }
-		protected virtual Result AddGridRows(GridState gs) { return Result.Success; }
+		/// <summary>The add row of a grid bound to a child collection of the viewer's component: Handler="InfoAddGridRows|gridId".</summary>
+		public Result InfoAddGridRows(string gridId) { return AddGridRows(GetGridState(gridId)); }
+		protected virtual Result AddGridRows(GridState gs)
+		{
+			var coll = gs.Source as Core.Business.IComponentCollection;
+			if (coll == null) return Result.NoDataFound;
+			foreach (var row in gs.AddedRows)
+			{
+				object item = coll.NewChild();
+				foreach (var cell in row.Cells) Binder.SetPath(item, cell.Column.Bind, cell.Value);
+			}
+			return SaveGridRows(gs);
+		}
 		protected virtual Result DeleteGridRows(GridState gs) { return Result.Success; }
-		protected virtual Result UpdateGridRows(GridState gs) { return Result.Success; }
+		protected virtual Result UpdateGridRows(GridState gs) { return SaveGridRows(gs); }
+
+		/// <summary>Stores the grid's rows at once (the child collection named by its Bind "CompId.Property"), then reloads it.</summary>
+		private Result SaveGridRows(GridState gs)
+		{
+			int i = gs.Bind == null ? -1 : gs.Bind.LastIndexOf('.');
+			object owner = i < 0 ? null : CompList.GetByID(gs.Bind.Substring(0, i));
+			var p = owner == null ? null : owner.GetType().GetProperty(gs.Bind.Substring(i + 1));
+			var a = p == null ? null : (Core.Business.DBChildrenAttribute)Attribute.GetCustomAttribute(p, typeof(Core.Business.DBChildrenAttribute));
+			if (a == null) return Result.Success;
+			Result r = ((Core.Business.IChildCollection)p.GetValue(owner, null)).SaveChildren(a.ForeignKey, owner);
+			gs.AcceptEdits();
+			gs.Refresh(true);
+			return r;
+		}
 		internal Result RunGridHook(string hook, GridState gs)
 		{
 			switch (hook) { case "add": return AddGridRows(gs); case "delete": return DeleteGridRows(gs); default: return UpdateGridRows(gs); }

@@ -4,7 +4,6 @@ using Welririx.Core;
 using Welririx.UI.Web.Events;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.ServerApplication;
 
 namespace Welririx.AssetManagement.AssetAnalysis
 {

@@ -20,40 +20,39 @@ namespace Welririx.UI.Web.Controls
 		public string LookupHandler { get; set; }
 	}
 
-	public class GridCell
+	public class GridCellCollection : IEnumerable<GridState.GridCell>
 	{
-		public GridColumnInfo Column { get; set; }
-		public object Value { get; set; }
-	}
-
-	public class GridCellCollection : IEnumerable<GridCell>
-	{
-		private readonly List<GridCell> m_cells = new List<GridCell>();
-		public void Add(GridCell c) { m_cells.Add(c); }
+		private readonly List<GridState.GridCell> m_cells = new List<GridState.GridCell>();
+		public void Add(GridState.GridCell c) { m_cells.Add(c); }
 		/// <summary>By column id, else by bound (internal) name.</summary>
-		public GridCell this[string id] { get { return m_cells.FirstOrDefault(c => c.Column.ID == id) ?? GetByInternalColumnID(id); } }
-		public GridCell this[int i] { get { return m_cells[i]; } }
-		public GridCell GetByInternalColumnID(string name) { return m_cells.FirstOrDefault(c => c.Column.Bind == name) ?? m_cells.FirstOrDefault(c => c.Column.ID == name); }
+		public GridState.GridCell this[string id] { get { return m_cells.FirstOrDefault(c => c.Column.ID == id) ?? GetByInternalColumnID(id); } }
+		public GridState.GridCell this[int i] { get { return m_cells[i]; } }
+		public GridState.GridCell GetByInternalColumnID(string name) { return m_cells.FirstOrDefault(c => c.Column.Bind == name) ?? m_cells.FirstOrDefault(c => c.Column.ID == name); }
 		public int Count { get { return m_cells.Count; } }
-		public IEnumerator<GridCell> GetEnumerator() { return m_cells.GetEnumerator(); }
+		public IEnumerator<GridState.GridCell> GetEnumerator() { return m_cells.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return m_cells.GetEnumerator(); }
 	}
 
-	public class GridRow
-	{
-		public string RowID { get; set; }
-		public object Key { get; set; }
-		public object Item { get; set; }
-		public bool Selected { get; set; }
-		public GridCellCollection Cells { get; private set; }
-		public GridRow() { Cells = new GridCellCollection(); }
-	}
-
-	public class GridRowCollection : List<GridRow> { }
+	public class GridRowCollection : List<GridState.GridRow> { }
 
 	/// <summary>The grid's data as the applet sees it (GetControlValue of a grid).</summary>
 	public class GridState
 	{
+		public class GridCell
+		{
+			public GridColumnInfo Column { get; set; }
+			public object Value { get; set; }
+		}
+		public class GridRow
+		{
+			public string RowID { get; set; }
+			public object Key { get; set; }
+			public object Item { get; set; }
+			public bool Selected { get; set; }
+			public GridCellCollection Cells { get; private set; }
+			public GridRow() { Cells = new GridCellCollection(); }
+		}
+
 		private readonly VisualApplet m_applet;
 		public string ID { get; private set; }
 		/// <summary>The CompList id of the collection the rows come from, if bound.</summary>
@@ -83,7 +82,8 @@ namespace Welririx.UI.Web.Controls
 		public GridRowCollection SelectedRows { get { var r = new GridRowCollection(); r.AddRange(Rows.Where(x => x.Selected)); return r; } }
 		public object SelectedKey { get { var r = Rows.FirstOrDefault(x => x.Selected); return r == null ? null : r.Key; } }
 
-		public IEnumerable Source { get { return Bind == null ? null : m_applet.CompList.GetByID(Bind) as IEnumerable; } }
+		/// <summary>The bound collection: a CompList id, or a path such as "PredictiveCurve.PredictiveCurvePoints".</summary>
+		public IEnumerable Source { get { return Bind == null ? null : (m_applet.CompList.GetByID(Bind) ?? Binder.Get(m_applet.CompList, Bind)) as IEnumerable; } }
 
 		/// <summary>Rebuilds the rows from the bound collection (or keeps the added data), keeping the selection.</summary>
 		public Result Refresh(bool b)
@@ -204,6 +204,7 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter w)
 		{
 			if (State == null) return;
+			if (State.Source != null) State.Refresh(true);
 			w.Write("<table class=\"grid\" id=\"" + ClientID + "\"><tr>");
 			if (Selectable || MultiSelect) w.Write("<th></th>");
 			foreach (var c in State.Columns) w.Write("<th>" + Wx.Enc(c.HeaderText ?? c.ID) + "</th>");

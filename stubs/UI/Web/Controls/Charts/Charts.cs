@@ -35,16 +35,15 @@ namespace Welririx.UI.Web.Controls.Charts
 		protected static readonly string[] Colors = { "#1f77b4", "#ff7f0e", "#2ca02c", "#d62728", "#9467bd", "#8c564b" };
 	}
 
-	public class LineChartItem
-	{
-		public string Label { get; set; }
-		public List<double[]> Points { get; private set; }
-		public LineChartItem() { Points = new List<double[]>(); }
-	}
-
 	public class LineChart : Chart
 	{
 		public enum XLabelFormatType { Number, Integer, Date }
+		public class LineChartItem
+		{
+			public string Label { get; set; }
+			public List<double[]> Points { get; private set; }
+			public LineChartItem() { Points = new List<double[]>(); }
+		}
 		public XLabelFormatType XLabelFormat { get; set; }
 		public double MaxValue { get; set; }
 		public List<LineChartItem> Items { get; private set; }
