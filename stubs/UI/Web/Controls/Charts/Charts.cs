@@ -131,7 +131,14 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>Shows a chart as inline SVG.</summary>
 	public class ChartControl : global::System.Web.UI.WebControls.WebControl
 	{
-		public Chart Chart { get; set; }
+		private Chart m_chart;
+		/// <summary>Kept in the session's state too, so the chart stays on its page across postbacks.</summary>
+		public Chart Chart
+		{
+			get { var h = Host; return m_chart ?? (h == null ? null : h.State["chart:" + ID] as Chart); }
+			set { m_chart = value; var h = Host; if (h != null) h.State["chart:" + ID] = value; }
+		}
+		private AppletHost Host { get { var p = Page as Page; return p == null ? null : p.Host; } }
 		public int ChartWidth { get; set; }
 		public int ChartHeight { get; set; }
 		public ChartControl() { ChartWidth = 640; ChartHeight = 360; }
