@@ -76,6 +76,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                         {
                             int iBAKey = (int)GetStateValue("BUDGET_ANALYSIS");
                             result = AddBudgetAnalysisFromInfoViewer(iBAKey);
+                            ClearStateValue("BUDGET_ANALYSIS");
                         }
                     }
                     else if (this.Page.ViewPage == "NextFromBudgetComparison.aspx")

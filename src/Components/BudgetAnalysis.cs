@@ -130,7 +130,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			{
 				int year = Converter.CastToInt(row["FUNDINGYEAR"]);
 				double value = scale == "Count" ? 1 : Converter.CastToDouble(row[scale.ToUpperInvariant()]);
-				if (scale == "Length" || scale == "Area") value = AssetUnitsOfMeasure.FromFeet(scale.ToUpperInvariant(), uom, value);
+				if (scale == "Length" || scale == "Area") value /= AssetUnitsOfMeasure.FeetPer(scale.ToUpperInvariant(), uom);
 				data[year - BeginningAnalysisYear, year <= Converter.CastToInt(row["TARGETYEAR"]) ? 0 : 1] += value;
 			}
 			return Result.Success;
@@ -148,7 +148,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			return Result.Success;
 		}
 
-		private const string FundedSql = "SELECT r.FundingYear AS FUNDINGYEAR, n.TargetYear AS TARGETYEAR, n.Cost AS COST, n.ActivityCode AS ACTCODE, a.UnitID AS UNITID, a.AssetKey AS COMPKEY, a.AssetType AS ASSETTYPE, s.LengthFt AS LENGTH, s.AreaSqFt AS AREA"
+		private const string FundedSql = "SELECT r.FundingYear AS FUNDINGYEAR, n.TargetYear AS TARGETYEAR, n.Cost AS COST, n.ActivityCode AS ACTCODE, a.AssetID AS UNITID, a.AssetKey AS COMPKEY, a.AssetType AS ASSETTYPE, a.Length AS LENGTH, a.Area AS AREA"
 			+ " FROM BudgetAnalysisResult r JOIN NeedsAnalysisResult n ON n.NeedsAnalysisResultKey = r.NeedsAnalysisResult JOIN NeedsAnalysisSegment s ON s.NeedsAnalysisSegmentKey = n.NeedsAnalysisSegment"
 			+ " JOIN Asset a ON a.AssetKey = s.Asset WHERE r.BudgetAnalysis = @p0 AND r.IsFunded = 'Y'";
 

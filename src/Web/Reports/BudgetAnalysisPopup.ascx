@@ -3,7 +3,7 @@
   <wx:EditBox ID="ebYear" runat="server" Label="Beginning Year" Criteria="BeginningAnalysisYear" />
   <wx:EditBox ID="ebDescription" runat="server" Label="Budget Definition" Criteria="AssetBudgetDefinition.Name" />
 </wx:GroupBox>
-<wx:Grid ID="gBudgetAnalysis" runat="server" Bind="Welririx.AssetManagement.AssetAnalysis.BudgetAnalysisCollection" KeyColumn="BudgetAnalysisKey" MultiSelect="true">
+<wx:Grid ID="gBudgetAnalysis" runat="server" Bind="Welririx.AssetManagement.AssetAnalysis.BudgetAnalysisCollection" KeyColumn="BudgetAnalysisKey" MultiSelect="true" Selectable="true">
   <wx:GridColumn ID="gcKey" runat="server" Bind="BudgetAnalysisKey" HeaderText="ID" />
   <wx:GridColumn ID="gcDefinition" runat="server" Bind="AssetBudgetDefinition.Name" HeaderText="Budget Definition" />
   <wx:GridColumn ID="gcYear" runat="server" Bind="BeginningAnalysisYear" HeaderText="Beginning Year" />

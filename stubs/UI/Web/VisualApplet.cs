@@ -74,7 +74,7 @@ namespace Welririx.UI.Web
 		public virtual Result InitView() { return Result.Success; }
 		protected virtual Result InitialLoad() { return Result.Success; }
 		protected virtual Result InitialLoad(string id) { return Result.Success; }
-		internal void RunInitialLoad(IEnumerable<string> tabs) { InitialLoad(); foreach (var tab in tabs) InitialLoad(tab); }
+		internal void RunInitialLoad(IEnumerable<string> tabs) { foreach (var gs in m_grids.Values) gs.ClearAddedRows(); InitialLoad(); foreach (var tab in tabs) InitialLoad(tab); }
 		protected virtual void CleanUpStateSettings() { }
 		internal void RunCleanUp() { CleanUpStateSettings(); }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }

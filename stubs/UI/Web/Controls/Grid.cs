@@ -123,6 +123,8 @@ namespace Welririx.UI.Web.Controls
 		public Result AddData(DataTable table) { return AddData(table, true); }
 		public Result AddData(DataTable table, bool b) { m_data = table; Bind = null; Fill(table); return Result.Success; }
 		public Result ClearData() { m_data = null; Bind = null; Rows.Clear(); return Result.Success; }
+		/// <summary>Rows made by AddRow go when the page is built again: its InitialLoad makes them anew.</summary>
+		internal void ClearAddedRows() { if (Bind == null && m_data == null) Rows.Clear(); }
 
 		/// <summary>Adds an empty row; cells are filled by SetCellData. The row's key is the gc*Key cell once set, else its id.</summary>
 		public string AddRow() { return AddRow(null); }
@@ -175,7 +177,9 @@ namespace Welririx.UI.Web.Controls
 		public string Bind { get; set; }
 		public bool Required { get; set; }
 		public string KeyColumn { get; set; }
-		public bool MultiSelect { get; set; }
+		private bool m_multiSelect;
+		/// <summary>Also the state's, so a choice made in InitialLoad holds across postbacks.</summary>
+		public bool MultiSelect { get { return m_multiSelect; } set { m_multiSelect = value; if (State != null) State.MultiSelect = value; } }
 		public bool Selectable { get; set; }
 		public bool Editable { get; set; }
 		public bool Rearrange { get; set; }

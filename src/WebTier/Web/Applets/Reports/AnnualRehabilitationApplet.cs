@@ -156,7 +156,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
               {
                   foreach (GridState.GridCell cell in row.Cells)
                   {
-                      if (cell.Column.Bind != null && cell.Column.Bind.ToString().Length > 0 && cell.Column.Bind.ToString() == "BudgetAnalysisResultKey")
+                      if (cell.Column.Bind != null && cell.Column.Bind.ToString().Length > 0 && cell.Column.Bind.ToString() == "BudgetAnalysisKey")
                       {
                           int budgetAnalysisResultKey = Converter.CastToInt(cell.Value);
                           this.SetControlValue("ebBudgetAnalysisResultID", budgetAnalysisResultKey);
