@@ -34,7 +34,9 @@ namespace Welririx.Core
 		public Result(Exception e) : this(SystemErrors.ERR_EXCEPTION, ResultSeverity.Error, e.Message, e) { }
 
 		public bool IsNoDataFound { get { return Code == SystemErrors.ERR_NO_DATA_FOUND; } }
-		public bool IsSuccess { get { return Code == 0 || IsNoDataFound; } }
+		/// <summary>An informational result (e.g. a warning code riding on data) is a success.</summary>
+		public bool IsSuccess { get { return Code == 0 || Severity <= ResultSeverity.Information; } }
+		public bool HasCode(long code) { return Code == code; }
 
 		/// <summary>The first failure wins; otherwise the later result.</summary>
 		public static Result operator +(Result a, Result b)

@@ -34,6 +34,7 @@ namespace Welririx.UI.Web
 		/// <summary>Starts an applet from the menu: a new stack with that applet on it.</summary>
 		public Result Launch(string moniker, params object[] args)
 		{
+			if (Top != null) Close(Stack[0], null);
 			Stack.Clear(); Tabs.Clear(); MessageBox = null; ValidationMessages.Clear(); Commands.Clear(); PageMessages.Clear();
 			Result r = Start(null, moniker, null, args ?? new object[0]);
 			if (WebRoot != null) ShowVirtual();
@@ -176,6 +177,9 @@ namespace Welririx.UI.Web
 				else if (!string.IsNullOrEmpty(c.Bind)) c.SetValue(Binder.Get(applet.CompList, c.Bind));
 			}
 			if (initial) { applet.InitialLoad(); foreach (var tab in Tabs.Keys.ToList()) applet.InitialLoad(tab); }
+			// A drop-down that InitialLoad filled gets back the value it had (e.g. when a popup returns).
+			if (initial) foreach (var d in page.WxControls().OfType<DropDownBox>().Where(d => d.ID != null && d.SelectedIndex <= 0 && applet.VContext.ControlValues.Contains(d.ID)))
+				d.SetValue(applet.VContext.ControlValues[d.ID]);
 			ViewChanged = false;
 		}
 

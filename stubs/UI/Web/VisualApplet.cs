@@ -71,7 +71,7 @@ namespace Welririx.UI.Web
 		protected virtual Result SetDefaultValues() { return Result.Success; }
 		internal Result RunSetDefaultValues() { return SetDefaultValues(); }
 		public virtual Result InitView() { return Result.Success; }
-		public virtual Result InitialLoad() { return Result.Success; }
+		protected internal virtual Result InitialLoad() { return Result.Success; }
 		public virtual Result InitialLoad(string id) { return Result.Success; }
 		protected virtual void CleanUpStateSettings() { }
 		internal void RunCleanUp() { CleanUpStateSettings(); }

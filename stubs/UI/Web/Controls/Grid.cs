@@ -54,6 +54,9 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>The grid's data as the applet sees it (GetControlValue of a grid).</summary>
 	public class GridState
 	{
+		/// <summary>The rows and cells the state makes (callers name them GridState.GridRow/GridCell).</summary>
+		public class GridRow : Controls.GridRow { }
+		public class GridCell : Controls.GridCell { }
 		private readonly VisualApplet m_applet;
 		public string ID { get; private set; }
 		/// <summary>The CompList id of the collection the rows come from, if bound.</summary>

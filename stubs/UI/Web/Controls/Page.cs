@@ -39,6 +39,16 @@ namespace Welririx.UI.Web.Controls
 		public Control FindWxControl(string id) { return WxControls().FirstOrDefault(c => c.ID == id); }
 
 		#region Web request cycle
+		private LiteralControl m_messages;
+
+		/// <summary>The messages sit first in the form from the start, so each request has the same control tree (view state is kept by position).</summary>
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			var form = WxControls().OfType<HtmlForm>().FirstOrDefault();
+			if (form != null) form.Controls.AddAt(0, m_messages = new LiteralControl());
+		}
+
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
@@ -117,8 +127,7 @@ namespace Welririx.UI.Web.Controls
 		protected override void OnPreRender(EventArgs e)
 		{
 			base.OnPreRender(e);
-			var form = WxControls().OfType<HtmlForm>().FirstOrDefault();
-			if (form == null || Host == null) return;
+			if (m_messages == null || Host == null) return;
 			var sb = new StringBuilder("<input type=\"hidden\" name=\"__event\" id=\"__event\"/>");
 			var known = new HashSet<string>(WxControls().Select(c => c.ID).Where(i => i != null));
 			foreach (string m in Host.PageMessages.Concat(Host.Commands.OfType<PageCommand>().Select(c => c.Message)).Where(m => m != null))
@@ -128,10 +137,13 @@ namespace Welririx.UI.Web.Controls
 			if (Host.MessageBox != null)
 			{
 				sb.Append("<div class=\"msgbox\"><p>" + HttpUtility.HtmlEncode(Host.MessageBox.Text) + "</p>");
-				foreach (var b in Host.MessageBox.Buttons) sb.Append("<button type=\"submit\" name=\"__msgbox\" value=\"" + b + "\">" + b + "</button> ");
+				// A box without a callback closes in the browser (a reload would run InitialLoad, which may open it again).
+				bool local = Host.MessageBox.Callback == null;
+				foreach (var b in Host.MessageBox.Buttons) sb.Append(local ? "<button type=\"button\" onclick=\"this.parentNode.style.display='none'\">" + b + "</button> " : "<button type=\"submit\" name=\"__msgbox\" value=\"" + b + "\">" + b + "</button> ");
 				sb.Append("</div>");
+				if (local && !Response.IsRequestBeingRedirected) Host.MessageBox = null;
 			}
-			form.Controls.AddAt(0, new LiteralControl(sb.ToString()));
+			m_messages.Text = sb.ToString();
 		}
 
 		protected override void Render(HtmlTextWriter w)

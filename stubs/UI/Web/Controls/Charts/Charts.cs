@@ -98,6 +98,7 @@ namespace Welririx.UI.Web.Controls.Charts
 
 	public class BarChart : Chart
 	{
+		public class BarChartItem : Charts.BarChartItem { }
 		public List<string> XLabels { get; private set; }
 		public List<BarChartItem> Items { get; private set; }
 		public BarChart() { XLabels = new List<string>(); Items = new List<BarChartItem>(); }
