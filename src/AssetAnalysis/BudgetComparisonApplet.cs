@@ -161,7 +161,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                 if (result.IsSuccess)
                 {
                     IEnumerable<IAssetType> itr = oATColl.PurchasedAssetTypes;                    
-                    ddb.AddItem(new DropDownItem("", "0"));
+                    ddb.AddItem(new DropDownItem("", ""));
                     foreach (IAssetType oAT in itr)
                     {
                         DropDownItem item = new DropDownItem(oAT.FullDisplayName,

@@ -212,7 +212,7 @@ public class PresentConditionApplet : VisualApplet
 			{
                 IEnumerable<IAssetType> assetTypesArr = assetTypes.PurchasedAssetTypes;
 
-				ddbAssetType.AddItem(new DropDownItem("", "0", null));
+				ddbAssetType.AddItem(new DropDownItem("", "", null));
 				foreach (IAssetType assetType in assetTypesArr)
                 {
 					if ( !string.IsNullOrEmpty( assetType.FullDisplayName ) )
