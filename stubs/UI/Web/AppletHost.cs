@@ -35,6 +35,7 @@ namespace Welririx.UI.Web
 		/// <summary>Starts an applet from the menu: a new stack with that applet on it.</summary>
 		public Result Launch(string moniker, params object[] args)
 		{
+			if (Top != null) Close(Stack[0], null);
 			Stack.Clear(); MessageBox = null; ValidationMessages.Clear(); Commands.Clear(); PageMessages.Clear();
 			Result r = Start(null, moniker, null, args ?? new object[0]);
 			if (WebRoot != null) ShowVirtual();
@@ -192,6 +193,9 @@ namespace Welririx.UI.Web
 				else if (!string.IsNullOrEmpty(c.Bind)) c.SetValue(Binder.Get(applet.CompList, c.Bind));
 			}
 			if (initial) applet.RunInitialLoad(Tabs.Keys.ToList());
+			// A drop-down that InitialLoad filled gets back the value it had (e.g. when a popup returns).
+			if (initial) foreach (var d in page.WxControls().OfType<DropDownBox>().Where(d => d.ID != null && d.SelectedIndex <= 0 && applet.VContext.ControlValues.Contains(d.ID)))
+				d.SetValue(applet.VContext.ControlValues[d.ID]);
 			ViewChanged = false;
 		}
 
