@@ -158,7 +158,7 @@ namespace Welririx.UI.Web
 		#endregion
 
 		#region Pages
-		/// <summary>Joins a page to the top applet: controls get their values, grids their states, then InitialLoad runs.</summary>
+		/// <summary>Joins a page to the top applet: controls get their values (a bound one its component's, which handlers may have changed), grids their states, then InitialLoad runs.</summary>
 		public void AttachPage(Welririx.UI.Web.Controls.Page page, bool initial)
 		{
 			CurrentPage = page;
@@ -172,8 +172,8 @@ namespace Welririx.UI.Web
 				var g = c as Grid;
 				if (g != null) { g.State = applet.GridStateFor(g); continue; }
 				if (!initial || ctl.ID == null) continue;
-				if (applet.VContext.ControlValues.Contains(ctl.ID)) c.SetValue(applet.VContext.ControlValues[ctl.ID]);
-				else if (!string.IsNullOrEmpty(c.Bind)) c.SetValue(Binder.Get(applet.CompList, c.Bind));
+				if (c.Bind != null && c.Bind.Contains(".") && applet.CompList.GetByID(c.Bind.Split('.')[0]) != null) c.SetValue(Binder.Get(applet.CompList, c.Bind));
+				else if (applet.VContext.ControlValues.Contains(ctl.ID)) c.SetValue(applet.VContext.ControlValues[ctl.ID]);
 			}
 			if (initial) { applet.InitialLoad(); foreach (var tab in Tabs.Keys.ToList()) applet.InitialLoad(tab); }
 			ViewChanged = false;

@@ -71,13 +71,13 @@ namespace Welririx.UI.Web
 		protected virtual Result SetDefaultValues() { return Result.Success; }
 		internal Result RunSetDefaultValues() { return SetDefaultValues(); }
 		public virtual Result InitView() { return Result.Success; }
-		public virtual Result InitialLoad() { return Result.Success; }
-		public virtual Result InitialLoad(string id) { return Result.Success; }
+		protected internal virtual Result InitialLoad() { return Result.Success; }
+		protected internal virtual Result InitialLoad(string id) { return Result.Success; }
 		protected virtual void CleanUpStateSettings() { }
 		internal void RunCleanUp() { CleanUpStateSettings(); }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }
-		protected virtual Result SaveStateSettings() { return Result.Success; }
-		protected virtual Result SaveStateSettings(bool b) { return Result.Success; }
+		protected virtual void SaveStateSettings() { }
+		protected virtual void SaveStateSettings(bool b) { }
 		#endregion
 
 		#region Components

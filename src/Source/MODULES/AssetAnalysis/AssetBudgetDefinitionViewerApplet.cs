@@ -248,7 +248,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                 int budgetPeriod = objBudget.BudgetPeriod;
                 for (int iIndx = 1; iIndx <= budgetPeriod; iIndx++)
                 {
-                    string sValue = LoadLocalString(sLocalString, sLocalString);
+                    string sValue = LoadLocalString(sLocalString, iIndx.ToString());
                     sValue = String.Format(sValue, iIndx.ToString()); 
                     cmdselect.AddSelection(sValue, iIndx.ToString());
                 }		

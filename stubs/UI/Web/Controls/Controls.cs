@@ -94,7 +94,13 @@ namespace Welririx.UI.Web.Controls
 		public string DefaultValue { get; set; }
 		public Result AddItem(ListItem item) { Items.Add(item); return Result.Success; }
 		public Result AddItem(DropDownItem item) { Items.Add(item); return Result.Success; }
-		public object GetValue() { return SelectedItem == null ? (Items.Count == 0 ? null : "") : SelectedValue; }
+		public object GetValue() { SelectDefault(); return SelectedItem == null ? (Items.Count == 0 ? null : "") : SelectedValue; }
+		/// <summary>With nothing chosen, the DefaultValue item is the selected one.</summary>
+		private void SelectDefault()
+		{
+			var item = DefaultValue == null || Items.Cast<ListItem>().Any(i => i.Selected) ? null : Items.FindByValue(DefaultValue);
+			if (item != null) item.Selected = true;
+		}
 		public void SetValue(object value)
 		{
 			string v = Welririx.Core.Converter.CastToString(value);
@@ -107,6 +113,7 @@ namespace Welririx.UI.Web.Controls
 			w.Write("<div class=\"field\">");
 			Wx.Label(w, Label, this);
 			if (OnChange != null) Attributes["onchange"] = Wx.Fire(OnChange, null);
+			SelectDefault();
 			base.Render(w);
 			Wx.Validation(w, this);
 			w.Write("</div>");

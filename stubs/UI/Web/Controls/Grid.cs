@@ -39,20 +39,23 @@ namespace Welririx.UI.Web.Controls
 		IEnumerator IEnumerable.GetEnumerator() { return m_cells.GetEnumerator(); }
 	}
 
-	public class GridRow
+	public partial class GridState
 	{
-		public string RowID { get; set; }
-		public object Key { get; set; }
-		public object Item { get; set; }
-		public bool Selected { get; set; }
-		public GridCellCollection Cells { get; private set; }
-		public GridRow() { Cells = new GridCellCollection(); }
+		public class GridRow
+		{
+			public string RowID { get; set; }
+			public object Key { get; set; }
+			public object Item { get; set; }
+			public bool Selected { get; set; }
+			public GridCellCollection Cells { get; private set; }
+			public GridRow() { Cells = new GridCellCollection(); }
+		}
 	}
 
-	public class GridRowCollection : List<GridRow> { }
+	public class GridRowCollection : List<GridState.GridRow> { }
 
 	/// <summary>The grid's data as the applet sees it (GetControlValue of a grid).</summary>
-	public class GridState
+	public partial class GridState
 	{
 		private readonly VisualApplet m_applet;
 		public string ID { get; private set; }
