@@ -90,11 +90,12 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 		[Fact]
 		public void ACategoryIsAddedWithItsFormulaAndEditedButNeverUnderATakenName()
 		{
-			int d = Definition("Culverts", 1);
-			Category(d, "Inlets", 1, 10);
+			int d = Definition("Culverts", 2);
+			Category(d, "Inlets", 2, 10);
 			Scalar("INSERT INTO EventHandler VALUES ((SELECT COALESCE(MAX(HandlerKey),1)+1 FROM EventHandler), 'Budget test split', 'Amount / 2', 6)");
 			long formula = Count("SELECT HandlerKey FROM EventHandler WHERE HandlerDisplayName = 'Budget test split'");
 			Host.Launch(M + "AssetBudgetDefinitionViewerApplet", d);
+			Host.Set("ddbViewYear", "2");
 
 			Host.Fire("OnAddCategory");
 			Assert.Equal("EditAssetBudgetCategory.aspx", View);
@@ -109,13 +110,7 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			Assert.Equal("AssetBudgetDefinitionViewer.aspx", View);
 			Assert.Equal(new[] { "Inlets", "Pipes" }, Names());
 			Assert.Equal(formula, Count("SELECT FundingFormula FROM AssetBudgetCategory WHERE Name = 'Pipes' AND CategoryOrder = 2"));
-			Assert.Equal(1500.5, Amount(d, "Pipes", 1));
-
-			Host.Fire("OnAddCategory");
-			Host.Set("EBName", "Pipes");
-			Host.Fire("OnSaveCategory");
-			Assert.Equal("A record with this name already exists.", Host.ValidationMessages["EBName"]);
-			Host.Fire("CloseView");
+			Assert.Equal(1500.5, Amount(d, "Pipes", 2));
 
 			Host.Fire("OnUpdCategory", Grid("gCategories").Rows[1].Key.ToString());
 			Assert.Equal("Pipes", ((EditBox)Host.Top.FindControl("EBName")).Text);
@@ -126,6 +121,11 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			Host.Set("ebFundingFormula", "");
 			Host.Fire("OnSaveCategory");
 			Assert.Equal(2L, Count("SELECT COUNT(*) FROM AssetBudgetCategory WHERE AssetBudgetDefinition = @p0 AND FundingFormula IS NULL", d));
+
+			Host.Fire("OnAddCategory");
+			Host.Set("EBName", "Pipes");
+			Host.Fire("OnSaveCategory");
+			Assert.Equal("A record with this name already exists.", Host.ValidationMessages["EBName"]);
 		}
 
 		[Fact]

@@ -34,7 +34,7 @@ namespace Welririx.UI.Web
 		/// <summary>Starts an applet from the menu: a new stack with that applet on it.</summary>
 		public Result Launch(string moniker, params object[] args)
 		{
-			Stack.Clear(); Tabs.Clear(); MessageBox = null; ValidationMessages.Clear(); Commands.Clear(); PageMessages.Clear();
+			Stack.Clear(); Tabs.Clear(); MessageBox = null; m_returned = null; ValidationMessages.Clear(); Commands.Clear(); PageMessages.Clear();
 			Result r = Start(null, moniker, null, args ?? new object[0]);
 			if (WebRoot != null) ShowVirtual();
 			return r;
@@ -58,7 +58,8 @@ namespace Welririx.UI.Web
 			return r;
 		}
 
-		/// <summary>Closes an applet: its children go with it, the caller's delegate gets the values.</summary>
+		/// <summary>Closes an applet: its children go with it, the caller's delegate gets the values
+		/// (once the caller's page is shown again as it stood, when the caller is the applet on top).</summary>
 		internal Result Close(VisualApplet applet, object[] values)
 		{
 			int i = Stack.IndexOf(applet);
@@ -66,9 +67,12 @@ namespace Welririx.UI.Web
 			foreach (var a in Stack.Skip(i).Reverse().ToList()) { a.IsClosed = true; a.RunCleanUp(); }
 			Stack.RemoveRange(i, Stack.Count - i);
 			ViewChanged = true;
-			if (applet.Callback != null && values != null) return applet.Callback(values);
+			if (applet.Callback == null || values == null) return Result.Success;
+			if (applet.Callback.Target != Top) return applet.Callback(values);
+			m_returned = () => Invoke(applet.Callback.Target, applet.Callback.Method.Name, values);
 			return Result.Success;
 		}
+		private Func<Result> m_returned;
 		#endregion
 
 		#region Dispatch
@@ -158,7 +162,7 @@ namespace Welririx.UI.Web
 		#endregion
 
 		#region Pages
-		/// <summary>Joins a page to the top applet: controls get their values (a bound one its component's, which handlers may have changed), grids their states, then InitialLoad runs.</summary>
+		/// <summary>Joins a page to the top applet: grids get their states, controls their values (a bound one its component's, which handlers may have changed), then InitialLoad runs and a closed child's values reach the caller.</summary>
 		public void AttachPage(Welririx.UI.Web.Controls.Page page, bool initial)
 		{
 			CurrentPage = page;
@@ -166,25 +170,36 @@ namespace Welririx.UI.Web
 			var applet = Top;
 			if (applet == null) return;
 			page.ViewPage = global::System.IO.Path.GetFileName(applet.ViewUrl ?? "");
-			foreach (var c in page.WxControls().OfType<IWxControl>())
-			{
-				var ctl = (global::System.Web.UI.Control)c;
-				var g = c as Grid;
-				if (g != null) { g.State = applet.GridStateFor(g); continue; }
-				if (!initial || ctl.ID == null) continue;
-				if (c.Bind != null && c.Bind.Contains(".") && applet.CompList.GetByID(c.Bind.Split('.')[0]) != null) c.SetValue(Binder.Get(applet.CompList, c.Bind));
-				else if (applet.VContext.ControlValues.Contains(ctl.ID)) c.SetValue(applet.VContext.ControlValues[ctl.ID]);
-			}
-			if (initial) { applet.InitialLoad(); foreach (var tab in Tabs.Keys.ToList()) applet.InitialLoad(tab); }
+			foreach (var g in page.WxControls().OfType<Grid>()) g.State = applet.GridStateFor(g);
+			if (initial) { ShowValues(applet); applet.InitialLoad(); foreach (var tab in Tabs.Keys.ToList()) applet.InitialLoad(tab); }
 			ViewChanged = false;
+			if (!initial || m_returned == null) return;
+			var returned = m_returned;
+			m_returned = null;
+			Result r = returned();
+			if (!r.IsSuccess && r.Exception != null) PageMessages.Add(r.Message);
+			if (!ViewChanged) ShowValues(applet);
 		}
 
-		/// <summary>Builds the top applet's view from its markup without HTTP.</summary>
+		private void ShowValues(VisualApplet applet)
+		{
+			foreach (var c in CurrentPage.WxControls().OfType<IWxControl>())
+			{
+				string id = ((global::System.Web.UI.Control)c).ID;
+				if (c is Grid || id == null) continue;
+				if (c.Bind != null && c.Bind.Contains(".") && applet.CompList.GetByID(c.Bind.Split('.')[0]) != null) c.SetValue(Binder.Get(applet.CompList, c.Bind));
+				else if (applet.VContext.ControlValues.Contains(id)) c.SetValue(applet.VContext.ControlValues[id]);
+			}
+		}
+
+		/// <summary>Builds the top applet's view from its markup without HTTP (again while the view changes).</summary>
 		public void ShowVirtual()
 		{
-			if (Top == null || Top.ViewUrl == null) { CurrentPage = null; return; }
-			var page = ViewBuilder.Build(WebRoot, Top.ViewUrl, Tabs);
-			AttachPage(page, true);
+			do
+			{
+				if (Top == null || Top.ViewUrl == null) { CurrentPage = null; return; }
+				AttachPage(ViewBuilder.Build(WebRoot, Top.ViewUrl, Tabs), true);
+			} while (ViewChanged);
 		}
 
 		/// <summary>Sets a control's value the way a user types or picks it.</summary>

@@ -63,6 +63,7 @@ namespace Welririx.UI.Web.Controls
 			{
 				if (!IsCurrentView()) { Redirect(); return; }
 				Host.AttachPage(this, true);
+				if (Host.ViewChanged) Redirect();
 			}
 		}
 
@@ -114,9 +115,10 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
-		protected override void OnPreRender(EventArgs e)
+		/// <summary>Messages and the message box at the top of the form: added when rendering, after the view state
+		/// was saved, so that the controls keep their places in it.</summary>
+		private void AddMessages()
 		{
-			base.OnPreRender(e);
 			var form = WxControls().OfType<HtmlForm>().FirstOrDefault();
 			if (form == null || Host == null) return;
 			var sb = new StringBuilder("<input type=\"hidden\" name=\"__event\" id=\"__event\"/>");
@@ -139,6 +141,7 @@ namespace Welririx.UI.Web.Controls
 			string title = HttpUtility.HtmlEncode(HeaderTitle ?? (Applet == null ? "" : Applet.WindowTitle));
 			w.Write("<!DOCTYPE html><html><head><meta charset=\"utf-8\"/><title>" + title + "</title>" + WebApplication.Head + "</head><body>");
 			w.Write("<div class=\"top\"><a href=\"" + ResolveUrl("~/Default.aspx") + "\">Asset Analysis</a></div><h1>" + title + "</h1>");
+			AddMessages();
 			base.Render(w);
 			w.Write("</body></html>");
 		}
