@@ -36,7 +36,7 @@ namespace Welririx.UI.Web.Controls
 	public class GridRowCollection : List<GridState.GridRow> { }
 
 	/// <summary>The grid's data as the applet sees it (GetControlValue of a grid).</summary>
-	public class GridState
+	public partial class GridState
 	{
 		public class GridCell
 		{

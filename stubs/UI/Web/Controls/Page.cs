@@ -74,6 +74,7 @@ namespace Welririx.UI.Web.Controls
 			{
 				if (!IsCurrentView()) { Redirect(); return; }
 				Host.AttachPage(this, true);
+				if (Host.ViewChanged) Redirect();
 			}
 		}
 
@@ -172,7 +173,7 @@ namespace Welririx.UI.Web.Controls
 				var uc = LoadControl("~" + host.Top.ViewUrl);
 				uc.ID = "view";
 				form.Controls.Add(uc);
-				HeaderTitle = host.Top.WindowTitle ?? global::System.IO.Path.GetFileNameWithoutExtension(host.Top.ViewUrl);
+				HeaderTitle = host.Top.WindowTitle ?? global::System.Text.RegularExpressions.Regex.Replace(global::System.IO.Path.GetFileNameWithoutExtension(host.Top.ViewUrl), "(?<=[a-z])(?=[A-Z])", " ");
 			}
 			base.OnInit(e);
 		}
