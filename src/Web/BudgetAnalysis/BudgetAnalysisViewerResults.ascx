@@ -11,9 +11,9 @@
 </wx:GroupBox>
 <wx:GroupBox ID="GBNotFunded" runat="server" Title="Not Funded">
   <wx:Grid ID="gNotFunded" runat="server" Bind="NonFundedActivities" KeyColumn="BudgetAnalysisResultKey" RowHandler="OnOpenLogViewer">
-    <wx:GridColumn ID="gcAsset" runat="server" Bind="NeedsAnalysisResult.NeedsAnalysisSegment.Asset.FormattedAssetId" HeaderText="Asset" />
-    <wx:GridColumn ID="gcActivity" runat="server" Bind="NeedsAnalysisResult.ActivityCode" HeaderText="Activity" />
-    <wx:GridColumn ID="gcTargetYear" runat="server" Bind="NeedsAnalysisResult.TargetYear" HeaderText="Target Year" />
-    <wx:GridColumn ID="gcCost" runat="server" Bind="NeedsAnalysisResult.Cost" HeaderText="Cost" />
+    <wx:GridColumn ID="gcNFAsset" runat="server" Bind="NeedsAnalysisResult.NeedsAnalysisSegment.Asset.FormattedAssetId" HeaderText="Asset" />
+    <wx:GridColumn ID="gcNFActivity" runat="server" Bind="NeedsAnalysisResult.ActivityCode" HeaderText="Activity" />
+    <wx:GridColumn ID="gcNFTargetYear" runat="server" Bind="NeedsAnalysisResult.TargetYear" HeaderText="Target Year" />
+    <wx:GridColumn ID="gcNFCost" runat="server" Bind="NeedsAnalysisResult.Cost" HeaderText="Cost" />
   </wx:Grid>
 </wx:GroupBox>

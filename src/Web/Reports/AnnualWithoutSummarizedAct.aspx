@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%@ Page Language="C#" Inherits="Welririx.AssetManagement.AssetAnalysis.AnnualRehabilitation" %>
 <form id="form1" runat="server">
   <wx:Grid ID="gReport" runat="server">
     <wx:GridColumn ID="gcBudgetYear" runat="server" HeaderText="Budget Year" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%@ Page Language="C#" Inherits="Welririx.AssetManagement.AssetAnalysis.BudgetComparison" %>
 <form id="form1" runat="server">
   <wx:ChartControl ID="BudgetComparisionChart" runat="server" />
   <wx:NavigationBar ID="NavigationBar1" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%@ Page Language="C#" Inherits="Welririx.AssetManagement.AssetAnalysis.BudgetYearDistribution" %>
 <form id="form1" runat="server">
   <wx:ChartControl ID="BudgetYearDistributionChart" runat="server" />
   <wx:NavigationBar ID="NavigationBar1" runat="server">

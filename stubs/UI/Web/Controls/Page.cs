@@ -143,7 +143,7 @@ namespace Welririx.UI.Web.Controls
 				bool local = Host.MessageBox.Callback == null;
 				foreach (var b in Host.MessageBox.Buttons) sb.Append(local ? "<button type=\"button\" onclick=\"this.parentNode.style.display='none'\">" + b + "</button> " : "<button type=\"submit\" name=\"__msgbox\" value=\"" + b + "\">" + b + "</button> ");
 				sb.Append("</div>");
-				if (local && !Response.IsRequestBeingRedirected) Host.MessageBox = null;
+				if (local && Response.StatusCode != 302) Host.MessageBox = null;
 			}
 			m_messages.Text = sb.ToString();
 		}
