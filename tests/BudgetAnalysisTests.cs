@@ -21,8 +21,8 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 				+ "INSERT INTO EventHandler (HandlerKey, HandlerDisplayName, Expression, WelririxEvent) VALUES (2, 'Small jobs', 'Cost < 500', 6);"
 				+ "INSERT INTO AssetBudgetCategory VALUES (2, 2, 'Paving', 1, '', 1000, 1, NULL), (3, 2, 'Paving', 2, '', 1000, 1, NULL), (4, 2, 'Small', 3, '', 5000, 1, 2);"
 				+ "INSERT INTO NeedsAnalysis (NeedsAnalysisKey, Description) VALUES (2, 'Streets');"
-				+ "INSERT INTO NeedsAnalysisSegment (NeedsAnalysisSegmentKey, NeedsAnalysis, Asset) VALUES (2, 2, 2), (3, 2, 7);"
-				+ "INSERT INTO NeedsAnalysisResult (NeedsAnalysisResultKey, NeedsAnalysisSegment, ActivityCode, TargetYear, Cost, Benefit, CostBenefit, Failed) VALUES"
+				+ "INSERT INTO NeedsAnalysisSegment (NeedsAnalysisSegmentKey, NeedsAnalysis, CompKey, DistFromFt, DistToFt) VALUES (2, 2, 2, 0, 2640), (3, 2, 7, 0, 5200);"
+				+ "INSERT INTO NeedsAnalysisResult (NeedsAnalysisResultKey, NeedsAnalysisSegment, ActCode, TargetYear, Cost, Benefit, CostBenefit, Failed) VALUES"
 				+ " (2, 2, 'OVERLAY', @p0, 800, 1600, 2, 'N'), (3, 3, 'RELINE', @p0, 600, 600, 1, 'N'), (4, 2, 'SEAL', @p0 + 1, 900, 900, 1, 'N'), (5, 3, 'NONE', @p0, 0, 0, 0, 'Y');", Y0);
 		}
 

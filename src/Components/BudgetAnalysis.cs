@@ -79,7 +79,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			var categories = new AssetBudgetCategoryCollection { AssetBudgetDefinition = AssetBudgetDefinition.AssetBudgetDefinitionKey };
 			r += categories.Load();
 			var left = categories.ToDictionary(c => c, c => (double)c.BudgetAmount);
-			var results = needs.Select(n => new BudgetAnalysisResult { BudgetAnalysis = this, NeedsAnalysisResult = n, Funded = "N" }).ToList();
+			var results = needs.Cast<INeedsAnalysisResult>().Select(n => new BudgetAnalysisResult { BudgetAnalysis = this, NeedsAnalysisResult = n, Funded = "N" }).ToList();
 			var logs = new List<BudgetAnalysisResultLog>();
 			int endYear = BeginningAnalysisYear + AssetBudgetDefinition.BudgetPeriod - 1;
 			for (int year = BeginningAnalysisYear; year <= endYear; year++)
@@ -113,7 +113,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 		private static bool Funds(IAssetBudgetCategory category, INeedsAnalysisResult need, int year)
 		{
 			if (category.FundingFormula.HandlerKey <= 1) return true;
-			var values = new Dictionary<string, object> { { "Year", year }, { "TargetYear", need.TargetYear }, { "Cost", need.Cost }, { "Benefit", need.Benefit }, { "CostBenefit", need.CostBenefit }, { "Activity", need.ActivityCode } };
+			var values = new Dictionary<string, object> { { "Year", year }, { "TargetYear", need.TargetYear }, { "Cost", need.Cost }, { "Benefit", need.Benefit }, { "CostBenefit", need.CostBenefit }, { "Activity", need.ActCode } };
 			try { return Converter.CastToBool(category.FundingFormula.Evaluate(values)); }
 			catch (Exception) { return false; }
 		}
@@ -148,9 +148,9 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			return Result.Success;
 		}
 
-		private const string FundedSql = "SELECT r.FundingYear AS FUNDINGYEAR, n.TargetYear AS TARGETYEAR, n.Cost AS COST, n.ActivityCode AS ACTCODE, a.AssetID AS UNITID, a.AssetKey AS COMPKEY, a.AssetType AS ASSETTYPE, a.Length AS LENGTH, a.Area AS AREA"
+		private const string FundedSql = "SELECT r.FundingYear AS FUNDINGYEAR, n.TargetYear AS TARGETYEAR, n.Cost AS COST, n.ActCode AS ACTCODE, a.AssetID AS UNITID, a.AssetKey AS COMPKEY, a.AssetType AS ASSETTYPE, s.DistToFt - s.DistFromFt AS LENGTH, CASE WHEN a.Length > 0 THEN a.Area * (s.DistToFt - s.DistFromFt) / a.Length ELSE a.Area END AS AREA"
 			+ " FROM BudgetAnalysisResult r JOIN NeedsAnalysisResult n ON n.NeedsAnalysisResultKey = r.NeedsAnalysisResult JOIN NeedsAnalysisSegment s ON s.NeedsAnalysisSegmentKey = n.NeedsAnalysisSegment"
-			+ " JOIN Asset a ON a.AssetKey = s.Asset WHERE r.BudgetAnalysis = @p0 AND r.IsFunded = 'Y'";
+			+ " JOIN Asset a ON a.AssetKey = s.CompKey WHERE r.BudgetAnalysis = @p0 AND r.IsFunded = 'Y'";
 
 		private DataTable Funded(string filter)
 		{
@@ -180,7 +180,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 				for (int j = 0; j < years; j++) data[i][j, 0] = firstYear + j;
 				string sql = i == 0 ? "SELECT n.TargetYear, SUM(n.Cost)" : "SELECT r.FundingYear, SUM(n.Cost)";
 				sql += " FROM BudgetAnalysisResult r JOIN NeedsAnalysisResult n ON n.NeedsAnalysisResultKey = r.NeedsAnalysisResult JOIN NeedsAnalysisSegment s ON s.NeedsAnalysisSegmentKey = n.NeedsAnalysisSegment"
-					+ " JOIN Asset a ON a.AssetKey = s.Asset WHERE r.BudgetAnalysis = @p0 AND a.AssetType = @p1" + (i == 0 ? " GROUP BY n.TargetYear" : " AND r.IsFunded = 'Y' GROUP BY r.FundingYear");
+					+ " JOIN Asset a ON a.AssetKey = s.CompKey WHERE r.BudgetAnalysis = @p0 AND a.AssetType = @p1" + (i == 0 ? " GROUP BY n.TargetYear" : " AND r.IsFunded = 'Y' GROUP BY r.FundingYear");
 				foreach (DataRow row in SqlDatabase.Query(sql, this[Math.Max(i - 1, 0)].BudgetAnalysisKey, assetType).Rows)
 				{
 					int j = Converter.CastToInt(row[0]) - firstYear;

@@ -2,7 +2,7 @@
 <form id="form1" runat="server">
   <wx:GroupArea ID="GAResult" runat="server" Title="Budget Analysis Result">
     <wx:EditBox ID="ebAsset" runat="server" Label="Asset" ReadOnly="true" LookupHandler="OnShowAsset" />
-    <wx:EditBox ID="ebActivity" runat="server" Label="Activity" Bind="BudgetAnalysisResult.NeedsAnalysisResult.ActivityCode" ReadOnly="true" />
+    <wx:EditBox ID="ebActivity" runat="server" Label="Activity" Bind="BudgetAnalysisResult.NeedsAnalysisResult.ActCode" ReadOnly="true" />
     <wx:EditBox ID="ebStatus" runat="server" Label="Status" ReadOnly="true" />
   </wx:GroupArea>
   <wx:Grid ID="gLog" runat="server" Bind="BudgetAnalysisResultLogs">

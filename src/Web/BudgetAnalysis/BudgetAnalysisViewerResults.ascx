@@ -1,8 +1,8 @@
 <%@ Control Language="C#" Inherits="Welririx.AssetManagement.AssetAnalysis.BudgetAnalysisViewerResults" %>
 <wx:GroupBox ID="GBFunded" runat="server" Title="Funded">
   <wx:Grid ID="gFunded" runat="server" Bind="FundedActivities" KeyColumn="BudgetAnalysisResultKey" RowHandler="OnOpenLogViewer">
-    <wx:GridColumn ID="gcAsset" runat="server" Bind="NeedsAnalysisResult.NeedsAnalysisSegment.Asset.FormattedAssetId" HeaderText="Asset" />
-    <wx:GridColumn ID="gcActivity" runat="server" Bind="NeedsAnalysisResult.ActivityCode" HeaderText="Activity" />
+    <wx:GridColumn ID="gcAsset" runat="server" Bind="NeedsAnalysisResult.NeedsAnalysisSegment.AssetID" HeaderText="Asset" />
+    <wx:GridColumn ID="gcActivity" runat="server" Bind="NeedsAnalysisResult.ActCode" HeaderText="Activity" />
     <wx:GridColumn ID="gcTargetYear" runat="server" Bind="NeedsAnalysisResult.TargetYear" HeaderText="Target Year" />
     <wx:GridColumn ID="gcCost" runat="server" Bind="NeedsAnalysisResult.Cost" HeaderText="Cost" />
     <wx:GridColumn ID="gcFundingYear" runat="server" Bind="FundingYear" HeaderText="Funding Year" />
@@ -11,8 +11,8 @@
 </wx:GroupBox>
 <wx:GroupBox ID="GBNotFunded" runat="server" Title="Not Funded">
   <wx:Grid ID="gNotFunded" runat="server" Bind="NonFundedActivities" KeyColumn="BudgetAnalysisResultKey" RowHandler="OnOpenLogViewer">
-    <wx:GridColumn ID="gcNFAsset" runat="server" Bind="NeedsAnalysisResult.NeedsAnalysisSegment.Asset.FormattedAssetId" HeaderText="Asset" />
-    <wx:GridColumn ID="gcNFActivity" runat="server" Bind="NeedsAnalysisResult.ActivityCode" HeaderText="Activity" />
+    <wx:GridColumn ID="gcNFAsset" runat="server" Bind="NeedsAnalysisResult.NeedsAnalysisSegment.AssetID" HeaderText="Asset" />
+    <wx:GridColumn ID="gcNFActivity" runat="server" Bind="NeedsAnalysisResult.ActCode" HeaderText="Activity" />
     <wx:GridColumn ID="gcNFTargetYear" runat="server" Bind="NeedsAnalysisResult.TargetYear" HeaderText="Target Year" />
     <wx:GridColumn ID="gcNFCost" runat="server" Bind="NeedsAnalysisResult.Cost" HeaderText="Cost" />
   </wx:Grid>
