@@ -126,7 +126,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			int period = AssetBudgetDefinition.BudgetPeriod;
 			data = new double[period, 2];
 			labels = Enumerable.Range(BeginningAnalysisYear, period).Select(y => y.ToString()).ToArray();
-			foreach (DataRow row in Funded("").Rows)
+			foreach (DataRow row in Funded().Rows)
 			{
 				int year = Converter.CastToInt(row["FUNDINGYEAR"]);
 				double value = scale == "Count" ? 1 : Converter.CastToDouble(row[scale.ToUpperInvariant()]);
@@ -138,7 +138,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 		public Result GetAnnualRehabReportDataWOSummarizedAct(ref DataSetPager dsp)
 		{
-			dsp = new DataSetPager(Funded(""));
+			dsp = new DataSetPager(Funded());
 			return Result.Success;
 		}
 
@@ -148,13 +148,15 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			return Result.Success;
 		}
 
-		private const string FundedSql = "SELECT r.FundingYear AS FUNDINGYEAR, n.TargetYear AS TARGETYEAR, n.Cost AS COST, n.ActCode AS ACTCODE, a.AssetID AS UNITID, a.AssetKey AS COMPKEY, a.AssetType AS ASSETTYPE, s.DistToFt - s.DistFromFt AS LENGTH, CASE WHEN a.Length > 0 THEN a.Area * (s.DistToFt - s.DistFromFt) / a.Length ELSE a.Area END AS AREA"
-			+ " FROM BudgetAnalysisResult r JOIN NeedsAnalysisResult n ON n.NeedsAnalysisResultKey = r.NeedsAnalysisResult JOIN NeedsAnalysisSegment s ON s.NeedsAnalysisSegmentKey = n.NeedsAnalysisSegment"
-			+ " JOIN Asset a ON a.AssetKey = s.CompKey WHERE r.BudgetAnalysis = @p0 AND r.IsFunded = 'Y'";
+		/// <summary>A budget analysis's results with their needs, segments and assets.</summary>
+		internal const string ResultsSql = " FROM BudgetAnalysisResult r JOIN NeedsAnalysisResult n ON n.NeedsAnalysisResultKey = r.NeedsAnalysisResult"
+			+ " JOIN NeedsAnalysisSegment s ON s.NeedsAnalysisSegmentKey = n.NeedsAnalysisSegment JOIN Asset a ON a.AssetKey = s.CompKey WHERE r.BudgetAnalysis = @p0";
+		private const string FundedSql = "SELECT r.FundingYear AS FUNDINGYEAR, n.TargetYear AS TARGETYEAR, n.Cost AS COST, n.ActCode AS ACTCODE, a.AssetID AS UNITID, a.AssetKey AS COMPKEY, s.DistToFt - s.DistFromFt AS LENGTH,"
+			+ " CASE WHEN a.Length > 0 THEN a.Area * (s.DistToFt - s.DistFromFt) / a.Length ELSE a.Area END AS AREA" + ResultsSql + " AND r.IsFunded = 'Y'";
 
-		private DataTable Funded(string filter)
+		private DataTable Funded()
 		{
-			return SqlDatabase.Query(FundedSql + filter + " ORDER BY FUNDINGYEAR, TARGETYEAR, ACTCODE", BudgetAnalysisKey);
+			return SqlDatabase.Query(FundedSql + " ORDER BY FUNDINGYEAR, TARGETYEAR, ACTCODE", BudgetAnalysisKey);
 		}
 		#endregion
 	}
@@ -178,9 +180,8 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			{
 				data[i] = new double[years, 2];
 				for (int j = 0; j < years; j++) data[i][j, 0] = firstYear + j;
-				string sql = i == 0 ? "SELECT n.TargetYear, SUM(n.Cost)" : "SELECT r.FundingYear, SUM(n.Cost)";
-				sql += " FROM BudgetAnalysisResult r JOIN NeedsAnalysisResult n ON n.NeedsAnalysisResultKey = r.NeedsAnalysisResult JOIN NeedsAnalysisSegment s ON s.NeedsAnalysisSegmentKey = n.NeedsAnalysisSegment"
-					+ " JOIN Asset a ON a.AssetKey = s.CompKey WHERE r.BudgetAnalysis = @p0 AND a.AssetType = @p1" + (i == 0 ? " GROUP BY n.TargetYear" : " AND r.IsFunded = 'Y' GROUP BY r.FundingYear");
+				string sql = (i == 0 ? "SELECT n.TargetYear, SUM(n.Cost)" : "SELECT r.FundingYear, SUM(n.Cost)") + BudgetAnalysis.ResultsSql
+					+ " AND a.AssetType = @p1" + (i == 0 ? " GROUP BY n.TargetYear" : " AND r.IsFunded = 'Y' GROUP BY r.FundingYear");
 				foreach (DataRow row in SqlDatabase.Query(sql, this[Math.Max(i - 1, 0)].BudgetAnalysisKey, assetType).Rows)
 				{
 					int j = Converter.CastToInt(row[0]) - firstYear;
