@@ -138,6 +138,7 @@ namespace Welririx.Core.BatchProcessing
 		public Result InitView(int taskKey, int serverKey, bool b)
 		{
 			m_taskKey = taskKey;
+			WindowTitle = "Batch Task Status";
 			return SetViewPage(PagePath + "/BatchManager/BatchManagerStatus.aspx");
 		}
 
