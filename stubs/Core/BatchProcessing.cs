@@ -142,7 +142,7 @@ namespace Welririx.Core.BatchProcessing
 			return SetViewPage(PagePath + "/BatchManager/BatchManagerStatus.aspx");
 		}
 
-		public override Result InitialLoad()
+		protected override Result InitialLoad()
 		{
 			var all = new ScheduleCollection();
 			all.Load();
