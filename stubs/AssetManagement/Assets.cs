@@ -200,7 +200,7 @@ namespace Welririx.AssetManagement
 			return Find(kind, "name", name) == null ? "" : ServerApplication.Strings.LoadLocalString(name);
 		}
 
-		internal static double FeetPer(string kind, string value)
+		public static double FeetPer(string kind, string value)
 		{
 			XmlElement e = Find(kind, "value", value);
 			double feet = e == null ? 0 : Converter.CastToDouble(e.GetAttribute("feet"));

@@ -135,29 +135,38 @@ namespace Welririx.Core.BatchProcessing
 	{
 		private int m_taskKey;
 
+		/// <summary>Opens the status page, its tab showing the page of the task's applet (named by the task) once InitViewEx has run.</summary>
 		public Result InitView(int taskKey, int serverKey, bool b)
 		{
 			m_taskKey = taskKey;
 			WindowTitle = "Batch Task Status";
+			var s = Schedule();
+			var t = s == null ? null : global::System.AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(x => x.Name == s.Task.UccappletName && typeof(ContainedVisualApplet).IsAssignableFrom(x));
+			if (t != null)
+			{
+				var taskApplet = (ContainedVisualApplet)global::System.Activator.CreateInstance(t);
+				taskApplet.Host = Host;
+				taskApplet.InitViewEx(s.Task.Condition, new UserControlContainer());
+				var url = t.GetProperty("PageUrl", global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Public).GetValue(taskApplet, null) as string;
+				if (url != null) Tabs["tpgTask"] = url;
+			}
 			return SetViewPage(PagePath + "/BatchManager/BatchManagerStatus.aspx");
+		}
+
+		private ISchedule Schedule()
+		{
+			var all = new ScheduleCollection();
+			all.Load();
+			return all.FirstOrDefault(x => x.Task.PrimaryKey == m_taskKey);
 		}
 
 		protected override Result InitialLoad()
 		{
-			var all = new ScheduleCollection();
-			all.Load();
-			var s = all.FirstOrDefault(x => x.Task.PrimaryKey == m_taskKey);
+			var s = Schedule();
 			if (s == null) return Result.NoDataFound;
 			SetControlValue("lbTask", s.Task.TaskName);
 			SetControlValue("lbStatus", s.ScheduleStatus.ToString());
 			SetControlValue("lbMessage", s.StatusMessage);
-			var t = global::System.AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(x => x.Name == s.Task.UccappletName && typeof(ContainedVisualApplet).IsAssignableFrom(x));
-			if (t == null) return Result.Success;
-			var taskApplet = (ContainedVisualApplet)global::System.Activator.CreateInstance(t);
-			taskApplet.Host = Host;
-			taskApplet.InitViewEx(s.Task.Condition, new UserControlContainer());
-			var url = t.GetProperty("PageUrl", global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Public).GetValue(taskApplet, null) as string;
-			if (url != null && !Tabs.ContainsKey("tpgTask")) { Tabs["tpgTask"] = url; Host.ViewChanged = true; }
 			return Result.Success;
 		}
 

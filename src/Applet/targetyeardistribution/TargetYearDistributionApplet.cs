@@ -87,12 +87,12 @@ namespace Welririx.AssetManagement.AssetAnalysis
 		public Result OnNextClick()
 		{
 			Result result = Result.Success;
-			bool valid = true;
+			bool valid = ValidatePageControls();
 			string sScaleValue = "";
 			int intNAKey = 0;
 
 			//Validate all the controls in the page.
-			if(ValidatePageControls() )
+			if(valid)
 			{		
 				intNAKey = Converter.CastToInt(GetControlValue("ebNeedsAnalysisID"));
 				INeedsAnalysis objNeedsAnalysis = (INeedsAnalysis) NewComponent( "Welririx.AssetManagement.AssetAnalysis.NeedsAnalysis" );

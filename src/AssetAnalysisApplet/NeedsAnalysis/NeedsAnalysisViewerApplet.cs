@@ -261,7 +261,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
         l_result += grid.Refresh(true);
       }
 
-      grid = (GridState)GetControlValueContaining("gRejected");
+      grid = (GridState)GetControlValueContaining("tpgRejected");
       if (grid != null)
       {
         l_result += grid.Refresh(true);

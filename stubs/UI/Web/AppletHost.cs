@@ -190,6 +190,7 @@ namespace Welririx.UI.Web
 			foreach (var g in page.WxControls().OfType<Grid>()) g.State = applet.GridStateFor(g);
 			if (initial)
 			{
+				foreach (var g in page.WxControls().OfType<Grid>()) g.State.NewPage();
 				ShowValues(applet);
 				applet.RunInitialLoad(Tabs.Keys.ToList());
 				// A drop-down that InitialLoad filled gets back the value it had (e.g. when a popup returns).

@@ -41,7 +41,7 @@ namespace Welririx.UI.Web
 				string ttext = File.ReadAllText(Path.Combine(webRoot, tab.Value.TrimStart('/')));
 				var tm = s_inherits.Match(ttext);
 				Type tt = tm.Success ? ServerApplication.FindType(tm.Groups[2].Value) : null;
-				Control uc = tt != null && typeof(Control).IsAssignableFrom(tt) ? (Control)Activator.CreateInstance(tt) : new UserControl();
+				Control uc = tt != null && !tt.IsAbstract && typeof(Control).IsAssignableFrom(tt) ? (Control)Activator.CreateInstance(tt) : new UserControl();
 				tp.Controls.Add(uc);
 				AddControls(uc, ttext);
 			}

@@ -55,7 +55,7 @@ namespace Welririx.UI.Web
 		public VContext VContext { get; private set; }
 		public bool IsClean { get; set; }
 		public PageValidationMode PageValidationMode { get; set; }
-		public object CurrentUser { get { return VContext.CurrentUser; } }
+		public Welririx.Core.Security.User CurrentUser { get { return Welririx.Core.Security.User.Current; } }
 		public VContext Context { get { return VContext; } }
 		public Welririx.UI.Web.Controls.Page Page { get { return Host == null ? null : Host.CurrentPage; } }
 		public string PagePath { get { return Host == null ? "" : Host.PagePath; } }
@@ -74,7 +74,7 @@ namespace Welririx.UI.Web
 		public virtual Result InitView() { return Result.Success; }
 		protected virtual Result InitialLoad() { return Result.Success; }
 		protected virtual Result InitialLoad(string id) { return Result.Success; }
-		internal void RunInitialLoad(IEnumerable<string> tabs) { InitialLoad(); foreach (var tab in tabs) InitialLoad(tab); }
+		internal void RunInitialLoad(IEnumerable<string> tabs) { InitialLoad(); foreach (var tab in tabs.Concat(Page.WxControls().OfType<TabPane>().Select(p => p.ID))) InitialLoad(tab); }
 		protected virtual void CleanUpStateSettings() { }
 		internal void RunCleanUp() { CleanUpStateSettings(); }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }
@@ -208,11 +208,18 @@ namespace Welririx.UI.Web
 			return ok;
 		}
 
-		public GridState GetGridState(string id) { GridState gs; return m_grids.TryGetValue(id, out gs) ? gs : null; }
+		public GridState GetGridState(string id) { GridState gs; return m_grids.TryGetValue(id, out gs) ? gs : m_grids.Values.FirstOrDefault(g => g.ID == id); }
+		/// <summary>A control in a tab is named after the tab too ("tpgX_gY"): tabs may hold controls of the same id.</summary>
+		private static string DecoratedID(global::System.Web.UI.Control c)
+		{
+			for (var p = c.Parent; p != null; p = p.Parent) if (p is TabPage) return p.ID + "_" + c.ID;
+			return c.ID;
+		}
 		internal GridState GridStateFor(Grid grid)
 		{
 			GridState gs;
-			if (!m_grids.TryGetValue(grid.ID, out gs)) { gs = new GridState(this, grid); m_grids[grid.ID] = gs; gs.Refresh(true); }
+			string id = DecoratedID(grid);
+			if (!m_grids.TryGetValue(id, out gs)) { gs = new GridState(this, grid); m_grids[id] = gs; gs.Refresh(true); }
 			else gs.AdoptColumns(grid);
 			return gs;
 		}

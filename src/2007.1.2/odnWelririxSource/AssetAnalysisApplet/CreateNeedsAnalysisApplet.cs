@@ -137,7 +137,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 					}
 
 					SaveStateValue("CurrentFromUnitOfMeasure",
-						Converter.CastToDouble(GetStateValue("Length")));
+						Converter.CastToDouble(GetStateValue("UnitOfMeasure")));
 					SaveStateValue("MostRecentFromValue",
 						Converter.CastToDouble(GetStateValue("Length")));
 

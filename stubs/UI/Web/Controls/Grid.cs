@@ -156,6 +156,9 @@ namespace Welririx.UI.Web.Controls
 			foreach (var r in Rows) r.Selected = set.Contains(Welririx.Core.Converter.CastToString(r.Key));
 		}
 		public Result AcceptEdits() { AddedRows.Clear(); DeletedKeys.Clear(); return Result.Success; }
+		/// <summary>Rows a page load added one by one (AddRow) are not shown again by the next load, which adds its own.</summary>
+		internal void NewPage() { if (Bind == null && m_data == null) Rows.Clear(); }
+		internal object AddRowValue(string columnId) { return m_applet.VContext.ControlValues[ID + "$new$" + columnId]; }
 
 		/// <summary>An add row as a user fills it: values by column id.</summary>
 		public GridRow NewAddedRow(IDictionary<string, object> values)
@@ -175,7 +178,9 @@ namespace Welririx.UI.Web.Controls
 		public string Bind { get; set; }
 		public bool Required { get; set; }
 		public string KeyColumn { get; set; }
-		public bool MultiSelect { get; set; }
+		private bool m_multiSelect;
+		/// <summary>Set by an applet after the page was joined to it, it changes the grid's state too.</summary>
+		public bool MultiSelect { get { return m_multiSelect; } set { m_multiSelect = value; if (State != null) State.MultiSelect = value; } }
 		public bool Selectable { get; set; }
 		public bool Editable { get; set; }
 		public bool Rearrange { get; set; }
@@ -234,13 +239,15 @@ namespace Welririx.UI.Web.Controls
 				foreach (var c in State.Columns)
 				{
 					w.Write("<td>");
+					// The add row's cells as last posted or set by the applet (a lookup fills a cell).
+					object value = State.AddRowValue(c.ID);
 					if (c.Items != null)
 					{
 						w.Write("<select name=\"" + ID + "$new$" + c.ID + "\">");
-						foreach (var it in c.Items.Split(';')) { var kv = it.Split('='); w.Write("<option value=\"" + Wx.Enc(kv.Last()) + "\">" + Wx.Enc(kv[0]) + "</option>"); }
+						foreach (var it in c.Items.Split(';')) { var kv = it.Split('='); w.Write("<option value=\"" + Wx.Enc(kv.Last()) + "\"" + (kv.Last() == Wx.Enc(value) ? " selected" : "") + ">" + Wx.Enc(kv[0]) + "</option>"); }
 						w.Write("</select>");
 					}
-					else w.Write("<input name=\"" + ID + "$new$" + c.ID + "\" value=\"" + Wx.Enc(Page == null ? "" : Page.Request.Form[ID + "$new$" + c.ID]) + "\"/>");
+					else w.Write("<input name=\"" + ID + "$new$" + c.ID + "\" value=\"" + Wx.Enc(value) + "\"/>");
 					if (c.LookupHandler != null) w.Write("<button type=\"submit\" name=\"__handler\" value=\"" + Wx.Enc(c.LookupHandler) + "\">…</button>");
 					w.Write("</td>");
 				}

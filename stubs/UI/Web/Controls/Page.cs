@@ -83,7 +83,8 @@ namespace Welririx.UI.Web.Controls
 			return string.Equals(VirtualPathUtility.ToAppRelative(Request.Path).TrimStart('~'), Host.Top.ViewUrl, StringComparison.OrdinalIgnoreCase);
 		}
 
-		private void Redirect() { Response.Redirect(WebApplication.UrlOf(Host), false); Context.ApplicationInstance.CompleteRequest(); }
+		private bool m_redirected;
+		private void Redirect() { m_redirected = true; Response.Redirect(WebApplication.UrlOf(Host), false); Context.ApplicationInstance.CompleteRequest(); }
 
 		private bool PostedGridEvent(ref string handler)
 		{
@@ -101,6 +102,8 @@ namespace Welririx.UI.Web.Controls
 				var gs = g.State;
 				if (gs == null) continue;
 				if (g.Selectable || g.MultiSelect) gs.SelectRows(Request.Form.GetValues(g.ID + "$sel") ?? new string[0]);
+				if (g.AddHandler != null)
+					foreach (var c in gs.Columns.Where(c => Request.Form[g.ID + "$new$" + c.ID] != null)) applet.VContext.ControlValues[g.ID + "$new$" + c.ID] = Request.Form[g.ID + "$new$" + c.ID];
 				if (handler == g.AddHandler && g.AddHandler != null)
 					gs.NewAddedRow(gs.Columns.ToDictionary(c => c.ID, c => (object)Request.Form[g.ID + "$new$" + c.ID]));
 				string del = Request.Form[g.ID + "$del"];
@@ -143,7 +146,7 @@ namespace Welririx.UI.Web.Controls
 				bool local = Host.MessageBox.Callback == null;
 				foreach (var b in Host.MessageBox.Buttons) sb.Append(local ? "<button type=\"button\" onclick=\"this.parentNode.style.display='none'\">" + b + "</button> " : "<button type=\"submit\" name=\"__msgbox\" value=\"" + b + "\">" + b + "</button> ");
 				sb.Append("</div>");
-				if (local && !Response.IsRequestBeingRedirected) Host.MessageBox = null;
+				if (local && !m_redirected) Host.MessageBox = null;
 			}
 			m_messages.Text = sb.ToString();
 		}
