@@ -18,7 +18,7 @@ namespace Welririx.Search
 		public Result InitView(bool popup, string url) { IsPopup = popup; return SetViewPage(url); }
 		public Result InitView(bool popup, bool multiSelect, string url) { IsPopup = popup; SaveStateValue("SearchMultiSelect", multiSelect); return SetViewPage(url); }
 
-		public override Result InitialLoad() { InitialLoad(null); return PerformSearch(); }
+		protected override Result InitialLoad() { InitialLoad(null); return PerformSearch(); }
 
 		private Grid ResultGrid { get { return Page == null ? null : Page.WxControls().OfType<Grid>().FirstOrDefault(g => g.Bind != null && g.Bind.Contains(".")); } }
 

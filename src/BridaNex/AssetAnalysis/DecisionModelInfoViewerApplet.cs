@@ -662,7 +662,6 @@ namespace Welririx.AssetManagement.AssetAnalysis
 							iNextOrderNum = iHighOrderNum;
 						}
 					}
-					lResult = lColl.RemoveByKey(iSaveCollKey);
 				}
 			}
 			return lResult;

@@ -17,6 +17,7 @@ namespace Welririx.UI.Web
 	{
 		public string PagePath = "";
 		public readonly Hashtable State = new Hashtable();
+		public readonly Hashtable StateOwners = new Hashtable();
 		public readonly List<VisualApplet> Stack = new List<VisualApplet>();
 		public readonly Dictionary<string, string> ValidationMessages = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		public readonly List<object> Commands = new List<object>();
@@ -124,8 +125,9 @@ namespace Welririx.UI.Web
 				var ctl = (global::System.Web.UI.Control)c;
 				if (c is Grid || ctl.ID == null) continue;
 				object v = c.GetValue();
-				applet.VContext.ControlValues[ctl.ID] = v;
-				if (!string.IsNullOrEmpty(c.Bind)) Binder.Set(applet.CompList, c.Bind, v);
+				// A bound control's value lives in its component, so a reloaded component shows on the next page.
+				if (string.IsNullOrEmpty(c.Bind)) applet.VContext.ControlValues[ctl.ID] = v;
+				else { applet.VContext.ControlValues.Remove(ctl.ID); Binder.Set(applet.CompList, c.Bind, v); }
 			}
 		}
 
@@ -175,7 +177,7 @@ namespace Welririx.UI.Web
 				if (applet.VContext.ControlValues.Contains(ctl.ID)) c.SetValue(applet.VContext.ControlValues[ctl.ID]);
 				else if (!string.IsNullOrEmpty(c.Bind)) c.SetValue(Binder.Get(applet.CompList, c.Bind));
 			}
-			if (initial) { applet.InitialLoad(); foreach (var tab in Tabs.Keys.ToList()) applet.InitialLoad(tab); }
+			if (initial) { applet.RunInitialLoad(null); foreach (var tab in Tabs.Keys.ToList()) applet.RunInitialLoad(tab); }
 			ViewChanged = false;
 		}
 

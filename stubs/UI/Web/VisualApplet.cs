@@ -43,7 +43,8 @@ namespace Welririx.UI.Web
 		public AppletHost Host { get; internal set; }
 		public VisualApplet ParentApplet { get; internal set; }
 		internal EventDelegate Callback;
-		internal readonly Stack<string> m_viewStack = new Stack<string>();
+		/// <summary>The views under the open modal windows, with their titles and control values.</summary>
+		internal readonly Stack<Tuple<string, string, Hashtable>> m_viewStack = new Stack<Tuple<string, string, Hashtable>>();
 		internal readonly Dictionary<string, GridState> m_grids = new Dictionary<string, GridState>(StringComparer.OrdinalIgnoreCase);
 		public string ViewUrl { get; internal set; }
 		public string WindowTitle { get; internal set; }
@@ -58,7 +59,7 @@ namespace Welririx.UI.Web
 		public VContext Context { get { return VContext; } }
 		public Welririx.UI.Web.Controls.Page Page { get { return Host == null ? null : Host.CurrentPage; } }
 		public string PagePath { get { return Host == null ? "" : Host.PagePath; } }
-		public virtual string PageUrl { get { return ViewUrl; } set { } }
+		protected virtual string PageUrl { get { return ViewUrl; } }
 
 		public VisualApplet()
 		{
@@ -71,8 +72,9 @@ namespace Welririx.UI.Web
 		protected virtual Result SetDefaultValues() { return Result.Success; }
 		internal Result RunSetDefaultValues() { return SetDefaultValues(); }
 		public virtual Result InitView() { return Result.Success; }
-		public virtual Result InitialLoad() { return Result.Success; }
-		public virtual Result InitialLoad(string id) { return Result.Success; }
+		protected virtual Result InitialLoad() { return Result.Success; }
+		protected virtual Result InitialLoad(string id) { return Result.Success; }
+		internal Result RunInitialLoad(string tab) { return tab == null ? InitialLoad() : InitialLoad(tab); }
 		protected virtual void CleanUpStateSettings() { }
 		internal void RunCleanUp() { CleanUpStateSettings(); }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }
@@ -87,10 +89,11 @@ namespace Welririx.UI.Web
 		#endregion
 
 		#region State (shared by the applets of a session)
-		public void SaveStateValue(string key, object value) { Host.State[key] = value; }
+		public void SaveStateValue(string key, object value) { Host.State[key] = value; Host.StateOwners[key] = this; }
 		public object GetStateValue(string key) { return Host.State[key]; }
 		public T GetStateValue<T>(string key) { object o = Host.State[key]; return o == null ? default(T) : (T)o; }
-		public void ClearStateValue(string key) { Host.State.Remove(key); }
+		/// <summary>Clears a value this applet saved; another applet's value stays.</summary>
+		public void ClearStateValue(string key) { if (Host.StateOwners[key] == null || Host.StateOwners[key] == this) Host.State.Remove(key); }
 		#endregion
 
 		#region Views and windows
@@ -100,7 +103,7 @@ namespace Welririx.UI.Web
 		public Result OpenModalWindow(string url) { return OpenModalWindow(url, 0, 0, null); }
 		public Result OpenModalWindow(string url, int width, int height, string title)
 		{
-			if (ViewUrl != null && ViewUrl != url) m_viewStack.Push(ViewUrl);
+			if (ViewUrl != null && ViewUrl != url) m_viewStack.Push(Tuple.Create(ViewUrl, WindowTitle, new Hashtable(VContext.ControlValues, StringComparer.OrdinalIgnoreCase)));
 			WindowTitle = title;
 			return SetViewPage(url);
 		}
@@ -108,8 +111,16 @@ namespace Welririx.UI.Web
 		/// <summary>Closes a window the applet opened over its own view, else the applet.</summary>
 		public Result CloseWindow()
 		{
-			if (m_viewStack.Count > 0) return SetViewPage(m_viewStack.Pop());
+			if (m_viewStack.Count > 0) return PopView();
 			return CloseView();
+		}
+		private Result PopView()
+		{
+			var v = m_viewStack.Pop();
+			WindowTitle = v.Item2;
+			VContext.ControlValues.Clear();
+			foreach (DictionaryEntry e in v.Item3) VContext.ControlValues[e.Key] = e.Value;
+			return SetViewPage(v.Item1);
 		}
 		public Result CloseView() { return Host.Close(this, null); }
 
@@ -119,7 +130,7 @@ namespace Welririx.UI.Web
 		{
 			if (m_viewStack.Count > 0)
 			{
-				SetViewPage(m_viewStack.Pop());
+				PopView();
 				if (values != null && values.Length > 0 && values[0] is string && GetType().GetMethod((string)values[0]) != null)
 					return Host.Invoke(this, (string)values[0], values.Skip(1).ToArray());
 				return Result.Success;

@@ -114,9 +114,10 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
-		protected override void OnPreRender(EventArgs e)
+		/// <summary>Messages go in after the view state is saved, so the form's children keep their view state positions.</summary>
+		protected override void OnSaveStateComplete(EventArgs e)
 		{
-			base.OnPreRender(e);
+			base.OnSaveStateComplete(e);
 			var form = WxControls().OfType<HtmlForm>().FirstOrDefault();
 			if (form == null || Host == null) return;
 			var sb = new StringBuilder("<input type=\"hidden\" name=\"__event\" id=\"__event\"/>");

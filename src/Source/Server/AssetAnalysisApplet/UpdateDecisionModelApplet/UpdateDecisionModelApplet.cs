@@ -2,7 +2,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 {
     using Welririx.Core;
     using Welririx.Core.Business;
-    using Welririx.Core.ServerApplication;
+    using static Welririx.Core.ServerApplication;
 
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
@@ -120,7 +120,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 					theResult = oCheckModel.LoadByID();
 
-					if ( !theResult.IsNoDataFound )
+					if ( !theResult.IsNoDataFound && oCheckModel.DecisionModelKey != oDecisionModel.DecisionModelKey )
 					{
 						theResult += SetValidationMessage("EBName", Strings.LoadLocalString("DuplicateModelName", this));
 						bSaveData = false;
