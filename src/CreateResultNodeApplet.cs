@@ -147,7 +147,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
             {
                 if (bIsValid == true)
                 {
-                    oComponent.NodeType = DecisionNodeType.Result;
+                    oComponent.NodeType = DecisionNodeType.ResultNode;
                     oComponent.OrderNumber = 1;     // Add new Result as the 1st of the result activities
                     oResult = oComponent.Add();
                     if (oResult.IsSuccess)
@@ -268,7 +268,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                     IDecisionModelNode oComponent = (IDecisionModelNode)CompList.GetByID(m_COMPLIST_NODE);
                     if (oComponent != null)
                     {
-                        IResultActivity oResultActivity = (IResultActivity)val[0];
+                        oComponent.ResultActivities.FindByKey((int)val[0]).Load();
 
                         GridState oState = (GridState)GetControlValueContaining("gResultActivities");
                         oResult += oState.Refresh(true);

@@ -50,8 +50,8 @@ namespace Welririx.AssetManagement.AssetAnalysis
 		/// </summary>
 		private void InitializeComponent()
 		{
-
-			Load += new EventHandler(Page_Load);
+			HeaderTitle = "Select Decision Node Formula";
+			Load += new System.EventHandler(Page_Load);
 		
 		}
 	}

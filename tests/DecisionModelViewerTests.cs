@@ -24,6 +24,12 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			return Insert("DecisionModelNode", "DecisionModelNodeKey", "DecisionModel, NodeID, ParentNode, OrderNumber, NodeType, NodeName, Description, DecisionFormula", model, id, parent, order, type, name, name, formula);
 		}
 
+		/// <summary>The model's nodes as "name:parent:order", by parent and order.</summary>
+		protected static object Nodes(int model)
+		{
+			return Scalar("SELECT GROUP_CONCAT(NodeName || ':' || ParentNode || ':' || OrderNumber, ',') FROM (SELECT * FROM DecisionModelNode WHERE DecisionModel = @p0 ORDER BY ParentNode, OrderNumber, NodeID)", model);
+		}
+
 		protected static string S(string key, params string[] args) { return ServerApplication.Strings.LoadLocalString(key, null, args); }
 		protected GridState Grid(string id) { return (GridState)Host.Top.GetControlValue(id); }
 		protected T Control<T>(string id) where T : class { return Host.CurrentPage.FindWxControl(id) as T; }

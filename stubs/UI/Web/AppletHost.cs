@@ -139,7 +139,9 @@ namespace Welririx.UI.Web
 			Collect();
 			ValidationMessages.Clear(); Commands.Clear(); PageMessages.Clear();
 			ViewChanged = false;
-			applet.VContext.SourceID = handler;
+			// A lookup button's source control is its edit box.
+			var box = CurrentPage == null ? null : CurrentPage.WxControls().OfType<EditBox>().FirstOrDefault(e => e.LookupHandler == handler);
+			applet.VContext.SourceID = box == null ? handler : box.ID;
 			Result r = Invoke(applet, handler, args);
 			if (!r.IsSuccess && r.Code != 404 && r.Exception != null) PageMessages.Add(r.Message);
 			if (WebRoot != null && ViewChanged) ShowVirtual();

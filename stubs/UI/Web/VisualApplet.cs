@@ -78,8 +78,8 @@ namespace Welririx.UI.Web
 		protected virtual void CleanUpStateSettings() { }
 		internal void RunCleanUp() { CleanUpStateSettings(); }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }
-		protected virtual Result SaveStateSettings() { return Result.Success; }
-		protected virtual Result SaveStateSettings(bool b) { return Result.Success; }
+		protected virtual void SaveStateSettings() { }
+		protected virtual void SaveStateSettings(bool b) { }
 		#endregion
 
 		#region Components

@@ -83,7 +83,8 @@ namespace Welririx.UI.Web.Controls
 		public GridRowCollection SelectedRows { get { var r = new GridRowCollection(); r.AddRange(Rows.Where(x => x.Selected)); return r; } }
 		public object SelectedKey { get { var r = Rows.FirstOrDefault(x => x.Selected); return r == null ? null : r.Key; } }
 
-		public IEnumerable Source { get { return Bind == null ? null : m_applet.CompList.GetByID(Bind) as IEnumerable; } }
+		/// <summary>The bound collection: a CompList id, or a path such as "DecisionModelNode.ResultActivities".</summary>
+		public IEnumerable Source { get { return Bind == null ? null : (m_applet.CompList.GetByID(Bind) ?? Binder.Get(m_applet.CompList, Bind)) as IEnumerable; } }
 
 		/// <summary>Rebuilds the rows from the bound collection (or keeps the added data), keeping the selection.</summary>
 		public Result Refresh(bool b)
@@ -188,9 +189,9 @@ namespace Welririx.UI.Web.Controls
 		public string DeleteHandler { get; set; }
 		public string RowHandler { get; set; }
 		public string ChangeHandler { get; set; }
-		public string AddAccessID { get; set; }
-		public string EditAccessID { get; set; }
-		public string DeleteAccessID { get; set; }
+		public int AddAccessID { get; set; }
+		public int EditAccessID { get; set; }
+		public int DeleteAccessID { get; set; }
 		public bool FollowsBottomEdge { get; set; }
 		public GridState State { get; set; }
 

@@ -20,10 +20,10 @@ namespace Welririx.AssetManagement.AssetAnalysis
 	{
         protected NavigationBar NavigationBar1;
         protected EditBox ebDescription;
-        protected Button button1;
-        protected Button button2;
+        protected Welririx.UI.Web.Controls.Button button1;
+        protected Welririx.UI.Web.Controls.Button button2;
         protected GroupArea GACreateDecisionModel;
-        protected Button button3;
+        protected Welririx.UI.Web.Controls.Button button3;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{

@@ -16,7 +16,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
     using Welririx.Core.Error;
     using Welririx.Core.Object;
     using Welririx.Core.Security;
-    using Welririx.Core.ServerApplication;
+    using static Welririx.Core.ServerApplication;
     using Welririx.Core.Statistics;
     using Welririx.Core.System;
 
