@@ -188,9 +188,9 @@ namespace Welririx.UI.Web.Controls
 		public string DeleteHandler { get; set; }
 		public string RowHandler { get; set; }
 		public string ChangeHandler { get; set; }
-		public string AddAccessID { get; set; }
-		public string EditAccessID { get; set; }
-		public string DeleteAccessID { get; set; }
+		public int AddAccessID { get; set; }
+		public int EditAccessID { get; set; }
+		public int DeleteAccessID { get; set; }
 		public bool FollowsBottomEdge { get; set; }
 		public GridState State { get; set; }
 
