@@ -219,9 +219,13 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 		}
 
 		[Fact]
-		public void FindAndDeleteAnAnalysisWithItsSegmentsResultsAndLogs()
+		public void FindAndDeleteAnAnalysisWithItsSegmentsResultsAndLogsWhileItsDecisionModelCannotBeDeleted()
 		{
 			int key = Analyse(3, true);
+			Host.Launch(M + "LookupDecisionModelApplet");
+			Pick("gModels", Count("SELECT DecisionModelKey FROM DecisionModel WHERE Name = 'Pavement'"), "OnDeleteDecisionModel");
+			Host.Answer("Ok");
+			Assert.Contains("The decision model is in use and cannot be deleted.", Host.Commands.OfType<PageCommand>().Select(c => c.Message));
 			Host.Launch(M + "LookupNeedsAnalysisApplet");
 			Host.Fire("OnDeleteNeedsAnalysis");
 			Assert.Equal("Select the needs analysis to delete.", Host.MessageBox.Text);
