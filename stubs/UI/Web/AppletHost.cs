@@ -17,6 +17,7 @@ namespace Welririx.UI.Web
 	{
 		public string PagePath = "";
 		public readonly Hashtable State = new Hashtable();
+		public readonly Hashtable StateOwners = new Hashtable();
 		public readonly List<VisualApplet> Stack = new List<VisualApplet>();
 		public readonly Dictionary<string, string> ValidationMessages = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		public readonly List<object> Commands = new List<object>();
@@ -130,8 +131,9 @@ namespace Welririx.UI.Web
 				var ctl = (global::System.Web.UI.Control)c;
 				if (c is Grid || ctl.ID == null) continue;
 				object v = c.GetValue();
-				applet.VContext.ControlValues[ctl.ID] = v;
-				if (!string.IsNullOrEmpty(c.Bind)) Binder.Set(applet.CompList, c.Bind, v);
+				// A bound control's value lives in its component, so a reloaded component shows on the next page.
+				if (string.IsNullOrEmpty(c.Bind)) applet.VContext.ControlValues[ctl.ID] = v;
+				else { applet.VContext.ControlValues.Remove(ctl.ID); Binder.Set(applet.CompList, c.Bind, v); }
 			}
 		}
 
@@ -143,7 +145,9 @@ namespace Welririx.UI.Web
 			Collect();
 			ValidationMessages.Clear(); Commands.Clear(); PageMessages.Clear();
 			ViewChanged = false;
-			applet.VContext.SourceID = handler;
+			// A lookup button's source control is its edit box.
+			var box = CurrentPage == null ? null : CurrentPage.WxControls().OfType<EditBox>().FirstOrDefault(e => e.LookupHandler == handler);
+			applet.VContext.SourceID = box == null ? handler : box.ID;
 			Result r = Invoke(applet, handler, args);
 			if (!r.IsSuccess && r.Code != 404 && r.Exception != null) PageMessages.Add(r.Message);
 			if (!r.IsSuccess && r.Property != null && CurrentPage != null) ShowAtBoundControl(r.Property, r.Message);
@@ -190,6 +194,7 @@ namespace Welririx.UI.Web
 			foreach (var g in page.WxControls().OfType<Grid>()) g.State = applet.GridStateFor(g);
 			if (initial)
 			{
+				foreach (var g in page.WxControls().OfType<Grid>()) g.State.NewPage();
 				ShowValues(applet);
 				applet.RunInitialLoad(Tabs.Keys.ToList());
 				// A drop-down that InitialLoad filled gets back the value it had (e.g. when a popup returns).
@@ -211,8 +216,9 @@ namespace Welririx.UI.Web
 			{
 				string id = ((global::System.Web.UI.Control)c).ID;
 				if (c is Grid || id == null) continue;
-				if (c.Bind != null && c.Bind.Contains(".") && applet.CompList.GetByID(c.Bind.Split('.')[0]) != null) c.SetValue(Binder.Get(applet.CompList, c.Bind));
-				else if (applet.VContext.ControlValues.Contains(id)) c.SetValue(applet.VContext.ControlValues[id]);
+				// A value the applet set wins; a bound control otherwise shows its component (posted values of bound controls go only there).
+				if (applet.VContext.ControlValues.Contains(id)) c.SetValue(applet.VContext.ControlValues[id]);
+				else if (c.Bind != null && c.Bind.Contains(".") && applet.CompList.GetByID(c.Bind.Split('.')[0]) != null) c.SetValue(Binder.Get(applet.CompList, c.Bind));
 			}
 		}
 

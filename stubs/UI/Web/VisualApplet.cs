@@ -43,7 +43,8 @@ namespace Welririx.UI.Web
 		public AppletHost Host { get; internal set; }
 		public VisualApplet ParentApplet { get; internal set; }
 		internal EventDelegate Callback;
-		internal readonly Stack<string> m_viewStack = new Stack<string>();
+		/// <summary>The views under the open modal windows, with their titles and control values.</summary>
+		internal readonly Stack<Tuple<string, string, Hashtable>> m_viewStack = new Stack<Tuple<string, string, Hashtable>>();
 		internal readonly Dictionary<string, GridState> m_grids = new Dictionary<string, GridState>(StringComparer.OrdinalIgnoreCase);
 		internal readonly Dictionary<string, string> Tabs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		public string ViewUrl { get; internal set; }
@@ -55,7 +56,7 @@ namespace Welririx.UI.Web
 		public VContext VContext { get; private set; }
 		public bool IsClean { get; set; }
 		public PageValidationMode PageValidationMode { get; set; }
-		public object CurrentUser { get { return VContext.CurrentUser; } }
+		public Welririx.Core.Security.User CurrentUser { get { return Welririx.Core.Security.User.Current; } }
 		public VContext Context { get { return VContext; } }
 		public Welririx.UI.Web.Controls.Page Page { get { return Host == null ? null : Host.CurrentPage; } }
 		public string PagePath { get { return Host == null ? "" : Host.PagePath; } }
@@ -74,7 +75,7 @@ namespace Welririx.UI.Web
 		public virtual Result InitView() { return Result.Success; }
 		protected virtual Result InitialLoad() { return Result.Success; }
 		protected virtual Result InitialLoad(string id) { return Result.Success; }
-		internal void RunInitialLoad(IEnumerable<string> tabs) { foreach (var gs in m_grids.Values) gs.ClearAddedRows(); InitialLoad(); foreach (var tab in tabs) InitialLoad(tab); }
+		internal void RunInitialLoad(IEnumerable<string> tabs) { foreach (var gs in m_grids.Values) gs.ClearAddedRows(); InitialLoad(); foreach (var tab in tabs.Concat(Page.WxControls().OfType<TabPane>().Select(p => p.ID))) InitialLoad(tab); }
 		protected virtual void CleanUpStateSettings() { }
 		internal void RunCleanUp() { CleanUpStateSettings(); }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }
@@ -89,10 +90,11 @@ namespace Welririx.UI.Web
 		#endregion
 
 		#region State (shared by the applets of a session)
-		public void SaveStateValue(string key, object value) { Host.State[key] = value; }
+		public void SaveStateValue(string key, object value) { Host.State[key] = value; Host.StateOwners[key] = this; }
 		public object GetStateValue(string key) { return Host.State[key]; }
 		public T GetStateValue<T>(string key) { object o = Host.State[key]; return o == null ? default(T) : (T)o; }
-		public void ClearStateValue(string key) { Host.State.Remove(key); }
+		/// <summary>Clears a value this applet saved; another applet's value stays.</summary>
+		public void ClearStateValue(string key) { if (Host.StateOwners[key] == null || Host.StateOwners[key] == this) Host.State.Remove(key); }
 		#endregion
 
 		#region Views and windows
@@ -102,7 +104,7 @@ namespace Welririx.UI.Web
 		public Result OpenModalWindow(string url) { return OpenModalWindow(url, 0, 0, null); }
 		public Result OpenModalWindow(string url, int width, int height, string title)
 		{
-			if (ViewUrl != null && ViewUrl != url) m_viewStack.Push(ViewUrl);
+			if (ViewUrl != null && ViewUrl != url) m_viewStack.Push(Tuple.Create(ViewUrl, WindowTitle, new Hashtable(VContext.ControlValues, StringComparer.OrdinalIgnoreCase)));
 			WindowTitle = title;
 			return SetViewPage(url);
 		}
@@ -110,8 +112,16 @@ namespace Welririx.UI.Web
 		/// <summary>Closes a window the applet opened over its own view, else the applet.</summary>
 		public Result CloseWindow()
 		{
-			if (m_viewStack.Count > 0) return SetViewPage(m_viewStack.Pop());
+			if (m_viewStack.Count > 0) return PopView();
 			return CloseView();
+		}
+		private Result PopView()
+		{
+			var v = m_viewStack.Pop();
+			WindowTitle = v.Item2;
+			VContext.ControlValues.Clear();
+			foreach (DictionaryEntry e in v.Item3) VContext.ControlValues[e.Key] = e.Value;
+			return SetViewPage(v.Item1);
 		}
 		public Result CloseView() { return Host.Close(this, null); }
 
@@ -121,7 +131,7 @@ namespace Welririx.UI.Web
 		{
 			if (m_viewStack.Count > 0)
 			{
-				SetViewPage(m_viewStack.Pop());
+				PopView();
 				if (values != null && values.Length > 0 && values[0] is string && GetType().GetMethod((string)values[0]) != null)
 					return Host.Invoke(this, (string)values[0], values.Skip(1).ToArray());
 				return Result.Success;
@@ -208,11 +218,18 @@ namespace Welririx.UI.Web
 			return ok;
 		}
 
-		public GridState GetGridState(string id) { GridState gs; return m_grids.TryGetValue(id, out gs) ? gs : null; }
+		public GridState GetGridState(string id) { GridState gs; return m_grids.TryGetValue(id, out gs) ? gs : m_grids.Values.FirstOrDefault(g => g.ID == id); }
+		/// <summary>A control in a tab is named after the tab too ("tpgX_gY"): tabs may hold controls of the same id.</summary>
+		private static string DecoratedID(global::System.Web.UI.Control c)
+		{
+			for (var p = c.Parent; p != null; p = p.Parent) if (p is TabPage) return p.ID + "_" + c.ID;
+			return c.ID;
+		}
 		internal GridState GridStateFor(Grid grid)
 		{
 			GridState gs;
-			if (!m_grids.TryGetValue(grid.ID, out gs)) { gs = new GridState(this, grid); m_grids[grid.ID] = gs; gs.Refresh(true); }
+			string id = DecoratedID(grid);
+			if (!m_grids.TryGetValue(id, out gs)) { gs = new GridState(this, grid); m_grids[id] = gs; gs.Refresh(true); }
 			else gs.AdoptColumns(grid);
 			return gs;
 		}
