@@ -10,9 +10,11 @@ namespace Welririx.AssetManagement
 	public class EventNamesApplet : ChildVisualApplet
 	{
 		private IWelririxEvent m_event;
+		private string m_moniker, m_eventName;
 
 		public Result InitView(string moniker, string eventName)
 		{
+			m_moniker = moniker; m_eventName = eventName;
 			int i = moniker.LastIndexOf('.');
 			m_event = NewComponent<IWelririxEvent>();
 			m_event.ProductFamilyName = moniker.Substring(0, i).Replace("Welririx.", "");
@@ -27,9 +29,13 @@ namespace Welririx.AssetManagement
 			var t = new DataTable();
 			t.Columns.Add("gridHandlerKey");
 			t.Columns.Add("HandlerDisplayName");
+			m_event.AssociatedEvents.Load();
 			foreach (IEventHandler h in m_event.AssociatedEvents) t.Rows.Add(h.HandlerKey.ToString(), h.HandlerDisplayName);
 			return GetGridState("gHandlers").AddData(t);
 		}
+
+		/// <summary>Writes a new formula for the event in the formula editor; the list shows it on return.</summary>
+		public Result OnNewFormula() { return CallChildApplet("Welririx.EventMaintenance.CodeEventApplet", null, m_moniker, m_eventName, "component"); }
 
 		public Result OnSelect()
 		{

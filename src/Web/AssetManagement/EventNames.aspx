@@ -6,6 +6,7 @@
   </wx:Grid>
   <wx:NavigationBar ID="NavigationBar1" runat="server">
     <wx:Button ID="button1" runat="server" Text="OK" Handler="OnSelect" />
+    <wx:Button ID="button3" runat="server" Text="New Formula" Handler="OnNewFormula" />
     <wx:Button ID="button2" runat="server" Text="Cancel" Handler="CloseView" />
   </wx:NavigationBar>
 </form>
