@@ -194,7 +194,6 @@ namespace Welririx.UI.Web
 			foreach (var g in page.WxControls().OfType<Grid>()) g.State = applet.GridStateFor(g);
 			if (initial)
 			{
-				foreach (var g in page.WxControls().OfType<Grid>()) g.State.NewPage();
 				ShowValues(applet);
 				applet.RunInitialLoad(Tabs.Keys.ToList());
 				// A drop-down that InitialLoad filled gets back the value it had (e.g. when a popup returns).
@@ -245,16 +244,11 @@ namespace Welririx.UI.Web
 	/// <summary>Reads and writes component properties by a path such as "DecisionModel.Name".</summary>
 	public static class Binder
 	{
+		/// <summary>The value at "CompListId.Property...", or null for a bare id.</summary>
 		public static object Get(ComponentList list, string path)
 		{
-			var parts = path.Split('.');
-			object o = list.GetByID(parts[0]);
-			for (int i = 1; i < parts.Length && o != null; i++)
-			{
-				var p = o.GetType().GetProperty(parts[i]);
-				o = p == null ? null : p.GetValue(o, null);
-			}
-			return parts.Length == 1 ? null : o;
+			int i = path.IndexOf('.');
+			return i < 0 ? null : GetPath(list.GetByID(path.Substring(0, i)), path.Substring(i + 1));
 		}
 
 		public static object GetPath(object o, string path)
@@ -271,28 +265,23 @@ namespace Welririx.UI.Web
 			return o;
 		}
 
-		public static void SetPath(object o, string path, object value)
+		public static void SetPath(object o, string path, object value) { SetPath(o, path, value, false); }
+
+		/// <summary>Sets "CompListId.Property..." from a posted value: a blank one clears a property that is not a string.</summary>
+		public static void Set(ComponentList list, string path, object value)
+		{
+			int i = path.IndexOf('.');
+			if (i > 0) SetPath(list.GetByID(path.Substring(0, i)), path.Substring(i + 1), value, true);
+		}
+
+		private static void SetPath(object o, string path, object value, bool blankIsNull)
 		{
 			if (o == null || path == null) return;
 			var parts = path.Split('.');
 			for (int i = 0; i < parts.Length - 1 && o != null; i++) { var p = o.GetType().GetProperty(parts[i]); o = p == null ? null : p.GetValue(o, null); }
 			var prop = o == null ? null : o.GetType().GetProperty(parts[parts.Length - 1]);
-			if (prop != null && prop.CanWrite) prop.SetValue(o, Core.Business.BusinessComponent.Convert(value, prop.PropertyType), null);
-		}
-
-		public static void Set(ComponentList list, string path, object value)
-		{
-			var parts = path.Split('.');
-			object o = list.GetByID(parts[0]);
-			for (int i = 1; i < parts.Length - 1 && o != null; i++)
-			{
-				var p = o.GetType().GetProperty(parts[i]);
-				o = p == null ? null : p.GetValue(o, null);
-			}
-			if (o == null || parts.Length < 2) return;
-			var prop = o.GetType().GetProperty(parts[parts.Length - 1]);
 			if (prop == null || !prop.CanWrite) return;
-			if (value is string && ((string)value).Length == 0 && prop.PropertyType != typeof(string)) value = null;
+			if (blankIsNull && value is string && ((string)value).Length == 0 && prop.PropertyType != typeof(string)) value = null;
 			prop.SetValue(o, Core.Business.BusinessComponent.Convert(value, prop.PropertyType), null);
 		}
 	}

@@ -158,8 +158,6 @@ namespace Welririx.UI.Web.Controls
 			foreach (var r in Rows) r.Selected = set.Contains(Welririx.Core.Converter.CastToString(r.Key));
 		}
 		public Result AcceptEdits() { AddedRows.Clear(); DeletedKeys.Clear(); return Result.Success; }
-		/// <summary>Rows a page load added one by one (AddRow) are not shown again by the next load, which adds its own.</summary>
-		internal void NewPage() { if (Bind == null && m_data == null) Rows.Clear(); }
 		internal object AddRowValue(string columnId) { return m_applet.VContext.ControlValues[ID + "$new$" + columnId]; }
 
 		/// <summary>An add row as a user fills it: values by column id.</summary>

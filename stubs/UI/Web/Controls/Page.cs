@@ -58,7 +58,7 @@ namespace Welririx.UI.Web.Controls
 			string handler = Request.Form["__handler"];
 			if (string.IsNullOrEmpty(handler)) handler = Request.Form["__event"];
 			string box = Request.Form["__msgbox"];
-			if (IsPostBack && (handler != null || box != null || PostedGridEvent(ref handler)))
+			if (IsPostBack && (handler != null || box != null || PostedGridEvent()))
 			{
 				Host.AttachPage(this, false);
 				if (!string.IsNullOrEmpty(box)) { Host.Answer(box); Redirect(); return; }
@@ -86,7 +86,7 @@ namespace Welririx.UI.Web.Controls
 		private bool m_redirected;
 		private void Redirect() { m_redirected = true; Response.Redirect(WebApplication.UrlOf(Host), false); Context.ApplicationInstance.CompleteRequest(); }
 
-		private bool PostedGridEvent(ref string handler)
+		private bool PostedGridEvent()
 		{
 			foreach (var g in WxControls().OfType<Grid>())
 				if (Request.Form[g.ID + "$del"] != null || Request.Form[g.ID + "$up"] != null) return true;
