@@ -61,19 +61,25 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			Category(d, "Deck", 1, 100);
 			Category(d, "Joints", 1, 50);
 			Category(d, "Paint", 2, 30);
+			Category(d, "Curbs", 1, 10);
 			Host.Launch(M + "AssetBudgetDefinitionViewerApplet", d);
-			Assert.Equal(new[] { "Deck", "Joints" }, Names());
+			Assert.Equal(new[] { "Deck", "Joints", "Curbs" }, Names());
 			Host.Set("ddbViewYear", "2");
 			Host.Fire("OnChangeViewYear");
 			Assert.Equal(new[] { "Paint" }, Names());
 
 			Host.Set("ddbViewYear", "1");
 			Host.Fire("OnChangeViewYear");
-			var rows = Grid("gCategories").Rows;
-			((IAssetBudgetCategory)rows[0].Item).CategoryOrder = 2;
-			((IAssetBudgetCategory)rows[1].Item).CategoryOrder = 1;
-			Host.Fire("GridRearrangeClosed");
-			Assert.Equal("Joints", Scalar("SELECT Name FROM AssetBudgetCategory WHERE AssetBudgetDefinition = @p0 AND BudgetYear = 1 ORDER BY CategoryOrder LIMIT 1", d));
+			// "Up" as the page does it, then the grid is shown again: it shows, and the next "Up" works on, the new order.
+			foreach (string name in new[] { "Curbs", "Joints" })
+			{
+				Grid("gCategories").MoveUp(Grid("gCategories").Rows.Single(r => (string)r.Cells["gcName"].Value == name).Key.ToString());
+				Host.Fire("GridRearrangeClosed");
+				Grid("gCategories").Refresh(true);
+			}
+			Assert.Equal(new[] { "Deck", "Joints", "Curbs" }, Names());
+			Assert.Equal(new object[] { 1, 2, 3 }, Grid("gCategories").Rows.Select(r => r.Cells["gcCatOrder"].Value));
+			Assert.Equal("Deck Joints Curbs", Scalar("SELECT GROUP_CONCAT(Name, ' ') FROM (SELECT Name FROM AssetBudgetCategory WHERE AssetBudgetDefinition = @p0 AND BudgetYear = 1 ORDER BY CategoryOrder)", d));
 
 			Host.Set("EBName", "Tunnels");
 			Host.Fire("OnSaveBudgetDefinition");

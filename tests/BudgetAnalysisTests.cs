@@ -184,7 +184,7 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			Assert.Equal(new[] { 800.0, 0, 0 }, chart.Items[1].Points.Select(p => p[1]));
 			Assert.Equal(new[] { 0, 800.0, 0 }, chart.Items[2].Points.Select(p => p[1]));
 			Host.Fire("OnPreviousClick");
-			Grid("gBudgetAnalysis").DeletedKeys.Add(first.ToString());
+			Grid("gBudgetAnalysis").DeleteRow(first.ToString());
 			Host.Fire("OnRemoveBudgetAnalysis");
 			Host.Fire("OnSelectBudgetAnalysis");
 			Host.Fire("OnPopupCancel");

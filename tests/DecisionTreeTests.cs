@@ -178,8 +178,9 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			Host.Fire("OnSave");
 			Assert.Equal("DecisionModelNodeFormulaPopup.aspx", View);
 			Assert.Subset(Grid("CalcGrid").Rows.Select(r => r.Cells["dispName"].Value).ToHashSet(), new object[] { "Formula-Old", "Formula-Poor" }.ToHashSet());
-			Grid("CalcGrid").DeletedKeys.Add(old.ToString());
+			Grid("CalcGrid").DeleteRow(old.ToString());
 			Host.Fire("OnDeleteCalculation");
+			Assert.DoesNotContain(Grid("CalcGrid").Rows, r => (string)r.Cells["dispName"].Value == "Formula-Old");
 			Assert.Equal(0L, Count("SELECT COUNT(*) FROM EventHandler WHERE HandlerKey = @p0", old));
 			int created = (int)Count("SELECT HandlerKey FROM EventHandler WHERE HandlerDisplayName = 'Formula-Poor' AND Expression = 'PCI < 40' AND WelririxEvent = 2");
 			Grid("CalcGrid").SelectRowByKey(created, true);

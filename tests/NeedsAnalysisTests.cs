@@ -269,6 +269,11 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			Host.Set("ebNeedsAnalysisID", key.ToString());
 			Host.Set("ddbScaleValues", "Length");
 			Host.Fire("OnSelectScaleValue");
+			Host.Fire("OnNextClick");
+			var html = new System.IO.StringWriter();
+			Host.CurrentPage.EnableEventValidation = false;
+			Host.CurrentPage.FindWxControl("GroupBox1").RenderControl(new System.Web.UI.HtmlTextWriter(html));
+			Assert.Contains("Select a unit of measure.", html.ToString());
 			Host.Set("ddbUnitOfMeasure", "1");
 			Host.Fire("OnNextClick");
 			Assert.StartsWith("The analysis covers assets of several types", Host.MessageBox.Text);

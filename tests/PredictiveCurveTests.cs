@@ -70,6 +70,9 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 
 			AddPoint(10, 60, "gPredictiveCurvePoints");
 			Assert.Equal(new[] { "0,90", "10,60", "20,40" }, ChartPoints());
+			Grid("gPredictiveCurvePoints").DeleteRow(Grid("gPredictiveCurvePoints").Rows.Single(r => r.Cells["gcXValue"].Value.Equals(10)).Key.ToString());
+			Host.Fire("InfoDeleteGridRows", "gPredictiveCurvePoints");
+			Assert.Equal(new[] { "0,90", "20,40" }, ChartPoints());
 
 			Host.Set("EBName", "Culverts");
 			Host.Fire("OnSavePredictiveCurve");
@@ -77,7 +80,7 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			Host.Set("EBName", "Bridge decks");
 			Host.Fire("OnSavePredictiveCurve");
 			Assert.Contains(Host.Commands, c => c is CmdUpdateRecordSuccess);
-			Assert.Equal(3L, Count("SELECT COUNT(*) FROM PredictiveCurvePoint p JOIN PredictiveCurve c ON c.PredictiveCurveKey = p.PredictiveCurve WHERE c.Name = 'Bridge decks'"));
+			Assert.Equal("0,90 20,40", Scalar("SELECT GROUP_CONCAT(XValue || ',' || YValue, ' ') FROM (SELECT p.XValue, p.YValue FROM PredictiveCurvePoint p JOIN PredictiveCurve c ON c.PredictiveCurveKey = p.PredictiveCurve WHERE c.Name = 'Bridge decks' ORDER BY p.XValue)"));
 		}
 
 		[Fact]

@@ -5,7 +5,7 @@
     <wx:EditBox ID="ebDescription" runat="server" Label="Description" Bind="PredictiveCurve.Description" />
   </wx:GroupArea>
   <wx:ChartControl ID="chCurve" runat="server" />
-  <wx:Grid ID="gPredictiveCurvePoints" runat="server" Bind="PredictiveCurve.PredictiveCurvePoints" Editable="true" AddHandler="InfoAddGridRows|gPredictiveCurvePoints" ChangeHandler="OnGridPointsChange">
+  <wx:Grid ID="gPredictiveCurvePoints" runat="server" Bind="PredictiveCurve.PredictiveCurvePoints" Editable="true" AddHandler="InfoAddGridRows|gPredictiveCurvePoints" DeleteHandler="InfoDeleteGridRows|gPredictiveCurvePoints" ChangeHandler="OnGridPointsChange">
     <wx:GridColumn ID="gcXValue" runat="server" Bind="XValue" HeaderText="X value" />
     <wx:GridColumn ID="gcYValue" runat="server" Bind="YValue" HeaderText="Y value" />
   </wx:Grid>

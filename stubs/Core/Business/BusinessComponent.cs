@@ -53,6 +53,7 @@ namespace Welririx.Core.Business
 	{
 		int Count { get; }
 		object NewChild();
+		Result RemoveByKey(int key);
 		Result Load();
 	}
 

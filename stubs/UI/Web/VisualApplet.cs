@@ -316,7 +316,15 @@ namespace Welririx.UI.Web
 			}
 			return SaveGridRows(gs);
 		}
-		protected virtual Result DeleteGridRows(GridState gs) { return Result.Success; }
+		/// <summary>A row's delete in such a grid: Handler="InfoDeleteGridRows|gridId".</summary>
+		public Result InfoDeleteGridRows(string gridId) { return DeleteGridRows(GetGridState(gridId)); }
+		protected virtual Result DeleteGridRows(GridState gs)
+		{
+			var coll = gs.Source as Core.Business.IComponentCollection;
+			if (coll == null) return Result.NoDataFound;
+			foreach (object key in gs.DeletedKeys) coll.RemoveByKey(Welririx.Core.Converter.CastToInt(key));
+			return SaveGridRows(gs);
+		}
 		protected virtual Result UpdateGridRows(GridState gs) { return SaveGridRows(gs); }
 
 		/// <summary>Stores the grid's rows at once (the child collection named by its Bind "CompId.Property"), then reloads it.</summary>

@@ -158,7 +158,7 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>Plain containers.</summary>
-	public class GroupArea : Panel { public string Title { get; set; } protected override void Render(HtmlTextWriter w) { w.Write("<fieldset id=\"" + ClientID + "\">" + (Title == null ? "" : "<legend>" + Wx.Enc(Title) + "</legend>")); RenderChildren(w); w.Write("</fieldset>"); } }
+	public class GroupArea : Panel { public string Title { get; set; } protected override void Render(HtmlTextWriter w) { w.Write("<fieldset id=\"" + ClientID + "\">" + (Title == null ? "" : "<legend>" + Wx.Enc(Title) + "</legend>")); Wx.Validation(w, this); RenderChildren(w); w.Write("</fieldset>"); } }
 	public class GroupBox : GroupArea { }
 	public class SubProcessBox : GroupArea { }
 	public class NavigationBar : Panel { protected override void Render(HtmlTextWriter w) { w.Write("<div class=\"nav\">"); RenderChildren(w); w.Write("</div>"); } }

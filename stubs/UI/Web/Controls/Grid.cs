@@ -59,6 +59,8 @@ namespace Welririx.UI.Web.Controls
 		public string Bind { get; set; }
 		public string KeyColumn { get; set; }
 		public bool MultiSelect { get; set; }
+		/// <summary>The property a rearranged grid's order is written to; its rows are shown in that order.</summary>
+		public string OrderProperty { get; set; }
 		public List<GridColumnInfo> Columns { get; private set; }
 		public GridRowCollection Rows { get; private set; }
 		public GridRowCollection AddedRows { get; private set; }
@@ -68,7 +70,7 @@ namespace Welririx.UI.Web.Controls
 		internal GridState(VisualApplet applet, Grid grid)
 		{
 			m_applet = applet;
-			ID = grid.ID; Bind = grid.Bind; KeyColumn = grid.KeyColumn; MultiSelect = grid.MultiSelect;
+			ID = grid.ID; Bind = grid.Bind; KeyColumn = grid.KeyColumn; MultiSelect = grid.MultiSelect; OrderProperty = grid.OrderProperty;
 			Columns = new List<GridColumnInfo>();
 			Rows = new GridRowCollection(); AddedRows = new GridRowCollection(); DeletedKeys = new ArrayList();
 			AdoptColumns(grid);
@@ -93,7 +95,7 @@ namespace Welririx.UI.Web.Controls
 			if (src != null)
 			{
 				Rows.Clear();
-				foreach (var item in src)
+				foreach (var item in OrderProperty == null ? src.Cast<object>() : src.Cast<object>().OrderBy(i => Binder.GetPath(i, OrderProperty)))
 				{
 					var row = NewRow(item);
 					foreach (var c in Columns) row.Cells.Add(new GridCell { Column = c, Value = Binder.GetPath(item, c.Bind) });
@@ -156,6 +158,19 @@ namespace Welririx.UI.Web.Controls
 		{
 			var set = new HashSet<string>(keys);
 			foreach (var r in Rows) r.Selected = set.Contains(Welririx.Core.Converter.CastToString(r.Key));
+		}
+		/// <summary>A row the user deleted: it leaves the rows, its key is the deleted key.</summary>
+		public void DeleteRow(string key)
+		{
+			DeletedKeys.Clear(); DeletedKeys.Add(key);
+			Rows.RemoveAll(r => Welririx.Core.Converter.CastToString(r.Key) == key);
+		}
+		/// <summary>"Up" on a row of a rearranged grid: the row moves up one place and each row's OrderProperty is its new place.</summary>
+		public void MoveUp(string key)
+		{
+			int i = Rows.FindIndex(r => Welririx.Core.Converter.CastToString(r.Key) == key);
+			if (i > 0) { var r = Rows[i]; Rows.RemoveAt(i); Rows.Insert(i - 1, r); }
+			for (int n = 0; n < Rows.Count; n++) Binder.SetPath(Rows[n].Item, OrderProperty, n + 1);
 		}
 		public Result AcceptEdits() { AddedRows.Clear(); DeletedKeys.Clear(); return Result.Success; }
 		internal object AddRowValue(string columnId) { return m_applet.VContext.ControlValues[ID + "$new$" + columnId]; }

@@ -107,7 +107,7 @@ namespace Welririx.UI.Web.Controls
 				if (handler == g.AddHandler && g.AddHandler != null)
 					gs.NewAddedRow(gs.Columns.ToDictionary(c => c.ID, c => (object)Request.Form[g.ID + "$new$" + c.ID]));
 				string del = Request.Form[g.ID + "$del"];
-				if (del != null) { gs.DeletedKeys.Clear(); gs.DeletedKeys.Add(del); handler = g.DeleteHandler; }
+				if (del != null) { gs.DeleteRow(del); handler = g.DeleteHandler; }
 				bool edited = false;
 				foreach (var row in gs.Rows)
 					foreach (var cell in row.Cells)
@@ -119,13 +119,7 @@ namespace Welririx.UI.Web.Controls
 					}
 				if (edited && applet is InfoViewerApplet) ((InfoViewerApplet)applet).RunGridHook("update", gs);
 				string up = Request.Form[g.ID + "$up"];
-				if (up != null && g.OrderProperty != null)
-				{
-					int i = gs.Rows.FindIndex(r => Welririx.Core.Converter.CastToString(r.Key) == up);
-					if (i > 0) { var r = gs.Rows[i]; gs.Rows.RemoveAt(i); gs.Rows.Insert(i - 1, r); }
-					for (int n = 0; n < gs.Rows.Count; n++) Binder.SetPath(gs.Rows[n].Item, g.OrderProperty, n + 1);
-					handler = "GridRearrangeClosed";
-				}
+				if (up != null && g.OrderProperty != null) { gs.MoveUp(up); handler = "GridRearrangeClosed"; }
 			}
 		}
 
