@@ -59,12 +59,12 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 		}
 
 		/// <summary>Runs the wizard over one asset group (roadways cut at asphalt and every 2000 ft), Begin, and waits for the batch run.</summary>
-		private int Analyse(int group, bool log)
+		private int Analyse(int group, bool log, string model = "Pavement")
 		{
 			Model();
 			Host.Launch(M + "CreateNeedsAnalysisApplet");
 			Host.Set("ebDescription", "Run " + group);
-			Host.Set("ebDecisionModel", "Pavement");
+			Host.Set("ebDecisionModel", model);
 			Host.Fire("NewItemOnGrid");
 			Pick("gPick", group, "OnPick");
 			Host.Fire("OnNextFromCreate");
@@ -144,6 +144,20 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 				+ " ON s.NeedsAnalysisSegmentKey = r.NeedsAnalysisSegment WHERE s.CompKey = 2 AND s.DistFromFt = 0 AND s.NeedsAnalysis = @p0", key));
 			Assert.StartsWith("A decision formula failed:", (string)Scalar("SELECT r.ErrorLog FROM NeedsAnalysisResult r JOIN NeedsAnalysisSegment s"
 				+ " ON s.NeedsAnalysisSegmentKey = r.NeedsAnalysisSegment WHERE s.CompKey = 7 AND s.NeedsAnalysis = @p0", key));
+		}
+
+		[Fact]
+		public void AnIndexValueDecidesAFormulaOnItsBoundaryAsStored()
+		{
+			var m = new DecisionModel { Name = "Ruts" };
+			m.Add();
+			Node(m, 2, 1, 1, "Rutted", "RUT > 0.8");
+			Node(m, 3, 2, 1, "Mill and fill", null, "MILLFILL", "Length", "1", "2027");
+			// RW-003's RUT is stored as 0.8: no decision holds for it, RW-004 has no RUT.
+			int key = Analyse(3, false, "Ruts");
+			Assert.Equal(0L, Results(key, "N"));
+			Assert.Equal("No decision led to a result node.", Scalar("SELECT r.ErrorLog FROM NeedsAnalysisResult r JOIN NeedsAnalysisSegment s"
+				+ " ON s.NeedsAnalysisSegmentKey = r.NeedsAnalysisSegment WHERE s.CompKey = 4 AND s.NeedsAnalysis = @p0", key));
 		}
 
 		[Fact]

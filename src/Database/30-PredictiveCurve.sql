@@ -13,8 +13,8 @@ CREATE TABLE PredictiveCurve (
 	Name TEXT NOT NULL UNIQUE,
 	Description TEXT,
 	CurveType INTEGER REFERENCES PredictiveCurveType(PredictiveCurveTypeKey),
-	MinYValue REAL,
-	MaxYValue REAL
+	MinYValue DOUBLE,
+	MaxYValue DOUBLE
 );
 CREATE TABLE PredictiveCurvePoint (
 	PredictiveCurvePointKey INTEGER PRIMARY KEY,

@@ -3,8 +3,8 @@ CREATE TABLE NeedsAnalysis (
 	NeedsAnalysisKey INTEGER PRIMARY KEY,
 	Description TEXT,
 	RunDateTime TEXT,
-	MaxLengthFt REAL,
-	MaxLengthM REAL,
+	MaxLengthFt DOUBLE,
+	MaxLengthM DOUBLE,
 	LogNoActivity INTEGER, LogIndexes INTEGER, LogPaths INTEGER, LogAllActivities INTEGER, LogErrors INTEGER,
 	DecisionModel INTEGER REFERENCES DecisionModel(DecisionModelKey)
 );
@@ -25,8 +25,8 @@ CREATE TABLE NeedsAnalysisSegment (
 	NeedsAnalysisSegmentKey INTEGER PRIMARY KEY,
 	NeedsAnalysis INTEGER REFERENCES NeedsAnalysis(NeedsAnalysisKey) ON DELETE CASCADE,
 	CompKey INTEGER REFERENCES Asset(AssetKey),
-	DistFromFt REAL,
-	DistToFt REAL
+	DistFromFt DOUBLE,
+	DistToFt DOUBLE
 );
 -- An activity chosen for a segment (Failed 'N'), or a segment the model gave none (Failed 'Y', the reason in ErrorLog).
 CREATE TABLE NeedsAnalysisResult (
@@ -34,9 +34,9 @@ CREATE TABLE NeedsAnalysisResult (
 	NeedsAnalysisSegment INTEGER REFERENCES NeedsAnalysisSegment(NeedsAnalysisSegmentKey) ON DELETE CASCADE,
 	ActCode TEXT,
 	TargetYear INTEGER,
-	Cost REAL,
-	Benefit REAL,
-	CostBenefit REAL,
+	Cost DOUBLE,
+	Benefit DOUBLE,
+	CostBenefit DOUBLE,
 	Failed TEXT NOT NULL DEFAULT 'N',
 	ErrorLog TEXT
 );

@@ -11,12 +11,12 @@ CREATE TABLE Asset (
 	AssetID TEXT NOT NULL UNIQUE,
 	AssetType INTEGER NOT NULL REFERENCES AssetType(AssetTypeKey),
 	Description TEXT,
-	Length REAL NOT NULL DEFAULT 0,
-	Area REAL NOT NULL DEFAULT 0,
+	Length DOUBLE NOT NULL DEFAULT 0,
+	Area DOUBLE NOT NULL DEFAULT 0,
 	InstallDate TEXT NOT NULL,
-	Usage REAL NOT NULL DEFAULT 0,
-	LinearFromFeet REAL NOT NULL DEFAULT 0,
-	LinearToFeet REAL NOT NULL DEFAULT 0
+	Usage DOUBLE NOT NULL DEFAULT 0,
+	LinearFromFeet DOUBLE NOT NULL DEFAULT 0,
+	LinearToFeet DOUBLE NOT NULL DEFAULT 0
 );
 CREATE TABLE AssetGroup (
 	GroupKey INTEGER PRIMARY KEY,
@@ -33,16 +33,16 @@ CREATE TABLE AssetInspectionIndex (
 	InspectionIndex TEXT NOT NULL,
 	AssetType INTEGER NOT NULL REFERENCES AssetType(AssetTypeKey),
 	Description TEXT,
-	LowRange REAL,
-	HighRange REAL,
+	LowRange DOUBLE,
+	HighRange DOUBLE,
 	UNIQUE (InspectionIndex, AssetType)
 );
 -- Per asset and index: the last measured value and the current (deteriorated) value.
 CREATE TABLE AssetIndexValue (
 	AssetKey INTEGER NOT NULL REFERENCES Asset(AssetKey) ON DELETE CASCADE,
 	AssetInspectionIndexKey INTEGER NOT NULL REFERENCES AssetInspectionIndex(AssetInspectionIndexKey) ON DELETE CASCADE,
-	MeasuredValue REAL,
-	CurrentValue REAL,
+	MeasuredValue DOUBLE,
+	CurrentValue DOUBLE,
 	PRIMARY KEY (AssetKey, AssetInspectionIndexKey)
 );
 
@@ -57,8 +57,8 @@ CREATE TABLE RoadwayFeature (
 	AssetKey INTEGER NOT NULL REFERENCES Asset(AssetKey) ON DELETE CASCADE,
 	FeatureType TEXT NOT NULL CHECK (FeatureType IN ('RWATTRIBUTE', 'RWASSET', 'RWELEMENT', 'RWLANE', 'RWMARKING')),
 	FeatureCode TEXT NOT NULL,
-	FromFeet REAL NOT NULL,
-	ToFeet REAL NOT NULL
+	FromFeet DOUBLE NOT NULL,
+	ToFeet DOUBLE NOT NULL
 );
 
 INSERT INTO AssetType VALUES (100, 'Roadway', 1), (200, 'Water Main', 1), (300, 'Bridge', 1), (400, 'Rail Line', 0);
