@@ -96,11 +96,14 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 		}
 
 		[Fact]
-		public void TheBatchStatusShowsTheTaskPage()
+		public void TheBatchTaskListOpensATasksStatusWithItsTaskPage()
 		{
 			int key = Run(Y0);
 			int task = Convert.ToInt32(Scalar("SELECT TaskKey FROM BatchTask WHERE Condition = @p0 AND Moniker = @p1", key.ToString(), M + "BudgetAnalysis"));
-			Host.Launch("Welririx.Core.BatchProcessing.BatchManagerStatusApplet", task, 2, true);
+			Host.Launch("Welririx.Core.BatchProcessing.BatchTasksApplet");
+			Assert.Equal(BatchScheduleStatus.Completed, Grid("gTasks").Rows.Single(r => (int)r.Key == task).Cells["gcStatus"].Value);
+			Host.Fire("ZoomRow", "gTasks", task.ToString());
+			Assert.Equal("Completed", Host.Top.GetControlValue("lbStatus"));
 			Assert.Equal("/TaskManagerBudgetAnalysis.ascx", Host.Tabs["tpgTask"]);
 		}
 

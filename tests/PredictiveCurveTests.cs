@@ -84,6 +84,27 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 		}
 
 		[Fact]
+		public void NextAndPreviousStepThroughTheFoundCurvesAndStayAtTheEnds()
+		{
+			StartCurve("Step A", "100", 0, 100);
+			Host.Fire("OnSavePredictiveCurve");
+			StartCurve("Step B", "100", 0, 50, 10, 40);
+			Host.Fire("OnSavePredictiveCurve");
+			Host.Launch(M + "LookupPredictiveCurveApplet");
+			Host.Set("ebCurveID", "Step");
+			Host.Fire("PerformSearch");
+			Host.Fire("ZoomRow", "gPredictiveCurves", Grid("gPredictiveCurves").Rows[0].Key.ToString());
+			// As the viewer's buttons fire them: "InfoNextButtonClicked||false".
+			foreach (var step in new[] { "Previous:Step A:0,100", "Next:Step B:0,50 10,40", "Next:Step B:0,50 10,40", "Previous:Step A:0,100" })
+			{
+				var s = step.Split(':');
+				Host.Fire("Info" + s[0] + "ButtonClicked", "", "false");
+				Assert.Equal(s[1], ((EditBox)Host.CurrentPage.FindWxControl("EBName")).Text);
+				Assert.Equal(s[2], string.Join(" ", ChartPoints()));
+			}
+		}
+
+		[Fact]
 		public void FindOpensARowAndDeletesTheSelectedCurveAfterTheQuestion()
 		{
 			StartCurve("Sewer A", "10", 1, 5);

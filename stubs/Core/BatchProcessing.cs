@@ -152,6 +152,8 @@ namespace Welririx.Core.BatchProcessing
 			}
 			return SetViewPage(PagePath + "/BatchManager/BatchManagerStatus.aspx");
 		}
+		/// <summary>Opened from the task list.</summary>
+		public Result InitView(int taskKey) { return InitView(taskKey, 0, true); }
 
 		private ISchedule Schedule()
 		{
@@ -175,6 +177,14 @@ namespace Welririx.Core.BatchProcessing
 	}
 
 	public class ScheduleCollection : BusinessCollection<ISchedule> { }
+
+	/// <summary>The batch manager's task list (started from the platform's menu): each scheduled task with its status; Open shows its status page.</summary>
+	public class BatchTasksApplet : VisualApplet
+	{
+		protected override Result SetDefaultValues() { CompList.Add(new ScheduleCollection(), "Schedules"); return Result.Success; }
+		public override Result InitView() { WindowTitle = "Batch Tasks"; return SetViewPage(PagePath + "/BatchManager/BatchTasks.aspx"); }
+		protected override Result InitialLoad() { return CompList.GetById<ScheduleCollection>("Schedules").Load() + UpdateGridStates(); }
+	}
 }
 
 namespace Welririx.Core.ConfigurationNew.Derived.BatchManager

@@ -19,6 +19,8 @@
     <wx:Button ID="button1" runat="server" Text="Save" Handler="OnSaveBudgetDefinition" />
     <wx:Button ID="button2" runat="server" Text="Add Category" Handler="OnAddCategory" />
     <wx:Button ID="button3" runat="server" Text="Copy Categories" Handler="OnCopyCategories" />
+    <wx:Button ID="btnPrevious" runat="server" Text="Previous" Handler="InfoPreviousButtonClicked||false" />
+    <wx:Button ID="btnNext" runat="server" Text="Next" Handler="InfoNextButtonClicked||false" />
     <wx:Button ID="button4" runat="server" Text="Close" Handler="CloseView" />
   </wx:NavigationBar>
 </form>

@@ -9,6 +9,8 @@
     <wx:Button ID="button2" runat="server" Text="Edit Name" Handler="OnEditDecisionModel" />
     <wx:Button ID="button3" runat="server" Text="Validate" Handler="OnValidateClick" />
     <wx:Button ID="button4" runat="server" Text="Validation Options" Handler="OnValidationOptionsClick" />
+    <wx:Button ID="btnPrevious" runat="server" Text="Previous" Handler="InfoPreviousButtonClicked||false" />
+    <wx:Button ID="btnNext" runat="server" Text="Next" Handler="InfoNextButtonClicked||false" />
   </wx:NavigationBar>
   <wx:GroupBox ID="GBSearch" runat="server" Title="Find Nodes">
     <wx:DropDownBox ID="lstSearchBy" runat="server" Label="Search by">

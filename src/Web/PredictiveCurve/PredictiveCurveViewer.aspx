@@ -11,6 +11,8 @@
   </wx:Grid>
   <wx:NavigationBar ID="NavigationBar1" runat="server">
     <wx:Button ID="button1" runat="server" Text="Save" Handler="OnSavePredictiveCurve" />
+    <wx:Button ID="btnPrevious" runat="server" Text="Previous" Handler="InfoPreviousButtonClicked||false" />
+    <wx:Button ID="btnNext" runat="server" Text="Next" Handler="InfoNextButtonClicked||false" />
     <wx:Button ID="button2" runat="server" Text="Close" Handler="CloseView" />
   </wx:NavigationBar>
 </form>

@@ -246,11 +246,15 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>A grid row link: opens the grid's zoom applet for the row's key.</summary>
+		/// <summary>A grid row link: opens the grid's zoom applet for the row's key; an info viewer gets the keys of the grid's rows to step through.</summary>
 		public Result ZoomRow(string gridId, string key)
 		{
 			var g = FindControl(gridId) as Grid;
-			return g == null || string.IsNullOrEmpty(g.ZoomApplet) ? Result.NoDataFound : CallChildApplet(g.ZoomApplet, null, Welririx.Core.Converter.CastToInt(key));
+			if (g == null || string.IsNullOrEmpty(g.ZoomApplet)) return Result.NoDataFound;
+			Result r = CallChildApplet(g.ZoomApplet, null, Welririx.Core.Converter.CastToInt(key));
+			var viewer = Host.Top as InfoViewerApplet;
+			if (viewer != null && viewer != this) viewer.m_recordKeys = g.State.Rows.Select(x => Welririx.Core.Converter.CastToInt(x.Key)).ToList();
+			return r;
 		}
 		#endregion
 
@@ -292,16 +296,32 @@ namespace Welririx.UI.Web
 		public const string InfoViewerGridName = "InfoViewerGridName";
 		public const string LastZoomColumn = "LastZoomColumn";
 
+		/// <summary>The keys of the search rows the viewer was opened from, in their order, and the component InitInfoViewer named.</summary>
+		internal List<int> m_recordKeys;
+		private string m_infoComponentId;
+
 		public Result InitInfoViewer(int key, string componentId)
 		{
 			SaveStateValue(InfoViewerInitVal, key);
 			SaveStateValue(InfoViewerGridName, componentId);
+			m_infoComponentId = componentId;
 			var c = CompList.GetByID(componentId) as Core.Business.IComponent;
 			if (c != null) c.PrimaryKey = key;
 			return Result.Success;
 		}
-		public virtual Result InfoNextButtonClicked(object sender, bool b) { return Result.Success; }
-		public virtual Result InfoPreviousButtonClicked(object sender, bool b) { return Result.Success; }
+		public virtual Result InfoNextButtonClicked(object sender, bool b) { return StepRecord(1); }
+		public virtual Result InfoPreviousButtonClicked(object sender, bool b) { return StepRecord(-1); }
+		/// <summary>Loads the next or previous search row's record into the viewer's component and shows the view again; at either end it stays.</summary>
+		private Result StepRecord(int step)
+		{
+			var c = CompList.GetByID(m_infoComponentId) as Core.Business.IComponent;
+			int i = m_recordKeys == null || c == null ? -1 : m_recordKeys.IndexOf(c.PrimaryKey);
+			if (i < 0 || i + step < 0 || i + step >= m_recordKeys.Count) return Result.Success;
+			c.PrimaryKey = m_recordKeys[i + step];
+			SaveStateValue(InfoViewerInitVal, c.PrimaryKey);
+			Result r = c.LoadByKey();
+			return r.IsSuccess ? r + SetViewPage(ViewUrl) : r;
+		}
 		public virtual Result InfoEditButtonClicked(string s) { return Result.Success; }
 		/// <summary>The add row of a grid bound to a child collection of the viewer's component: Handler="InfoAddGridRows|gridId".</summary>
 		public Result InfoAddGridRows(string gridId) { return AddGridRows(GetGridState(gridId)); }
