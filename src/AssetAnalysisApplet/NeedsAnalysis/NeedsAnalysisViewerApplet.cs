@@ -261,7 +261,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
         l_result += grid.Refresh(true);
       }
 
-      grid = (GridState)GetControlValueContaining("tpgRejected");
+      grid = (GridState)GetControlValueContaining("gRejected");
       if (grid != null)
       {
         l_result += grid.Refresh(true);
