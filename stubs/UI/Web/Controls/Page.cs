@@ -102,12 +102,6 @@ namespace Welririx.UI.Web.Controls
 				var gs = g.State;
 				if (gs == null) continue;
 				if (g.Selectable || g.MultiSelect) gs.SelectRows(Request.Form.GetValues(g.ID + "$sel") ?? new string[0]);
-				if (g.AddHandler != null)
-					foreach (var c in gs.Columns.Where(c => Request.Form[g.ID + "$new$" + c.ID] != null)) applet.VContext.ControlValues[g.ID + "$new$" + c.ID] = Request.Form[g.ID + "$new$" + c.ID];
-				if (handler == g.AddHandler && g.AddHandler != null)
-					gs.NewAddedRow(gs.Columns.ToDictionary(c => c.ID, c => (object)Request.Form[g.ID + "$new$" + c.ID]));
-				string del = Request.Form[g.ID + "$del"];
-				if (del != null) { gs.DeleteRow(del); handler = g.DeleteHandler; }
 				bool edited = false;
 				foreach (var row in gs.Rows)
 					foreach (var cell in row.Cells)
@@ -118,6 +112,13 @@ namespace Welririx.UI.Web.Controls
 						if (row.Item != null && !(row.Item is global::System.Data.DataRow)) Binder.SetPath(row.Item, cell.Column.Bind, v);
 					}
 				if (edited && applet is InfoViewerApplet) ((InfoViewerApplet)applet).RunGridHook("update", gs);
+				// The pressed row action comes after the edits are stored: their save accepts the grid's added rows and deleted keys.
+				if (g.AddHandler != null)
+					foreach (var c in gs.Columns.Where(c => Request.Form[g.ID + "$new$" + c.ID] != null)) applet.VContext.ControlValues[g.ID + "$new$" + c.ID] = Request.Form[g.ID + "$new$" + c.ID];
+				if (handler == g.AddHandler && g.AddHandler != null)
+					gs.NewAddedRow(gs.Columns.ToDictionary(c => c.ID, c => (object)Request.Form[g.ID + "$new$" + c.ID]));
+				string del = Request.Form[g.ID + "$del"];
+				if (del != null) { gs.DeleteRow(del); handler = g.DeleteHandler; }
 				string up = Request.Form[g.ID + "$up"];
 				if (up != null && g.OrderProperty != null) { gs.MoveUp(up); handler = "GridRearrangeClosed"; }
 			}
