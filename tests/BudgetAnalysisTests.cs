@@ -53,6 +53,18 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			Assert.Equal("The beginning year can't be before this year.", Host.ValidationMessages["ebYear"]);
 			Assert.Equal("Add at least one needs analysis.", Host.ValidationMessages["gNeeds"]);
 			Assert.Equal(before, Count("SELECT COUNT(*) FROM BudgetAnalysis"));
+
+			// A needs analysis removed after it was picked: the analysis is not saved, and no run is queued for it.
+			SqlDatabase.Execute("INSERT INTO NeedsAnalysis (NeedsAnalysisKey, Description) VALUES (60, 'Removed')");
+			Host.Set("ebYear", Y0.ToString());
+			Host.Fire("OnAddNeedsAnalysis");
+			Grid("gAnalysis").SelectRowByKey(60, true);
+			Host.Fire("OnPopupSelect");
+			SqlDatabase.Execute("DELETE FROM NeedsAnalysis WHERE NeedsAnalysisKey = 60");
+			long tasks = Count("SELECT COUNT(*) FROM BatchTask");
+			Assert.False(Host.Fire("OnBeginAnalysis").IsSuccess);
+			Assert.Equal(before, Count("SELECT COUNT(*) FROM BudgetAnalysis"));
+			Assert.Equal(tasks, Count("SELECT COUNT(*) FROM BatchTask"));
 		}
 
 		[Fact]

@@ -114,6 +114,15 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			}
 			Assert.Single(Grid("gFeature").Rows);
 			Assert.Equal("This feature type and code are already listed.", Host.ValidationMessages["gFeature!gcFeatureCode"]);
+			// Two rows deleted before the delete handler runs: both leave.
+			foreach (var code in new[] { "ASPH", "CONC" })
+			{
+				Grid("gFeature").NewAddedRow(new Dictionary<string, object> { { "gcFeatureType", "RWATTRIBUTE" }, { "gcFeatureCode", code } });
+				Host.Fire("OnAddNewFeature");
+			}
+			Grid("gFeature").DeletedKeys.AddRange(Grid("gFeature").Rows.Skip(1).Select(r => r.Key).ToList());
+			Host.Fire("OnDeleteFeature");
+			Assert.Equal(new object[] { "4L" }, Grid("gFeature").Rows.Select(r => r.Cells["gcFeatureCode"].Value));
 			Host.Set("EBLength", "1");
 			Host.Set("ddbUOM", "5280");
 			Host.Fire("ConvertUnit");

@@ -633,8 +633,8 @@ namespace Welririx.AssetManagement.AssetAnalysis
                     if (oNewBA != null)
                     {
                         oNewBA.BudgetAnalysisKey = iBAKey;
-                        result += oNewBA.LoadByKey();
-                        if (result.IsSuccess && !result.IsNoDataFound)
+                        Result loadResult = oNewBA.LoadByKey();
+                        if (loadResult.IsSuccess && !loadResult.IsNoDataFound)
                         {
                             result += oBAColl.Add(oNewBA);
                         }

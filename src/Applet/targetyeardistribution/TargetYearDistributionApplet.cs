@@ -352,7 +352,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 				if( result.IsSuccess ) 
 				{
 					Page.AddCommand(new CmdClearDropDownBox("ddbUnitOfMeasure"));
-					this.LoadUnitOfMeasure(sScaleValue);
+					result += this.LoadUnitOfMeasure(sScaleValue);
 					SetControlValue("ddbUnitOfMeasure", "0");
 				}
 			}

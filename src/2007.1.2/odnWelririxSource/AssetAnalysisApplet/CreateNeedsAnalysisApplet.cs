@@ -682,6 +682,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 					{
 						for (int i=1;i<=oGrid.DeletedKeys.Count;i++)
 						{
+							bFeatureFound		= false;
 							iDelKey				= Converter.CastToInt(oGrid.DeletedKeys[i-1]);
 
 							foreach (INeedsAnalysisFeat oFeat in oNeedsAnalysis.NeedsAnalysisFeature)
@@ -696,27 +697,21 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 							if (bFeatureFound)
 							{
-								break;
-							}
-						}
+								if (oFeature.IsLoaded)
+								{
+									oResult			+= oFeature.Delete();
 
-
-						if (bFeatureFound)
-						{
-							if (oFeature.IsLoaded)
-							{
-								oResult			+= oFeature.Delete();
-
-								if (oResult.IsSuccess)
+									if (oResult.IsSuccess)
+									{
+										oResult		+= oNeedsAnalysis.NeedsAnalysisFeature.Remove(oFeature);
+									}
+								}
+								else
 								{
 									oResult		+= oNeedsAnalysis.NeedsAnalysisFeature.Remove(oFeature);
 								}
 							}
-							else
-							{
-								oResult		+= oNeedsAnalysis.NeedsAnalysisFeature.Remove(oFeature);
-							}
-						}                        
+						}
 						oGrid.Refresh(true);
 					}
 				}

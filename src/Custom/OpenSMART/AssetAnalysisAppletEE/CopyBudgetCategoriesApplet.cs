@@ -396,7 +396,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                     if (CopyFrom_oldcat != null)
                     {
                         CopyFrom_oldcat.AssetBudgetCategoryKey = CopyFrom_CategoryKey;
-                        res = CopyFrom_oldcat.LoadByKey();
+                        res += CopyFrom_oldcat.LoadByKey();
 
                         //and for each year...
                         foreach (GridState.GridRow gsYearsRow in gsCopyToYears.SelectedRows)
@@ -416,7 +416,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                                     newcat.BudgetYear = CopyToYear;
 
                                     //Check to see if the category for this year already exists
-                                    res = newcat.LoadByID();
+                                    res += newcat.LoadByID();
                                     if (res.IsSuccess && !res.IsNoDataFound)
                                     {
                                         bHasDups = true;

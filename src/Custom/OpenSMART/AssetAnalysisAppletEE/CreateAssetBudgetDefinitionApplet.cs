@@ -62,7 +62,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                         assetTestID.Name = assetBD.Name;
                         res = assetTestID.LoadByID();
 
-                        if (!res.IsNoDataFound)
+                        if (res.IsSuccess && !res.IsNoDataFound)
                         {
                             //Display a warning message that the ID is already used
                             string msg = "DuplicateID";
@@ -70,7 +70,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                             bOk = false;
                         }
                     }
-                    if (bOk)
+                    if (bOk && res.IsSuccess)
                     {
                         assetBD.ProcessCollectionsRecursively = true;
 

@@ -73,9 +73,12 @@ namespace Welririx.AssetManagement.AssetAnalysis
 				if(curComp !=null && copyComp != null)
 				{
 					copyComp.BudgetAnalysisKey = BudgetAnalysisKey;
-					copyComp.LoadByKey();
+					myResult += copyComp.LoadByKey();
 
-					curComp.CopyFrom(copyComp,false);
+					if(myResult.IsSuccess && !myResult.IsNoDataFound)
+					{
+						curComp.CopyFrom(copyComp,false);
+					}
 
 					IBudgetAnalysisNeedsLink copyLink;
 
@@ -83,7 +86,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 					{
 						copyLink = (IBudgetAnalysisNeedsLink)NewComponent("Welririx.AssetManagement.AssetAnalysis.BudgetAnalysisNeedsLink");
 						copyLink.NeedsAnalysis.NeedsAnalysisKey = link.NeedsAnalysis.NeedsAnalysisKey;
-						myResult = copyLink.NeedsAnalysis.LoadByKey();
+						myResult += copyLink.NeedsAnalysis.LoadByKey();
 						if(myResult.IsSuccess && !myResult.IsNoDataFound)
 						{
 							curComp.BudgetAnalysisNeedsLinks.Add(copyLink);
@@ -131,7 +134,10 @@ namespace Welririx.AssetManagement.AssetAnalysis
 						myResult += myComponent.Add();
 
 						// Kick off Budget Analysis process
-						myResult += myComponent.CreateProcess();
+						if (myResult.IsSuccess)
+						{
+							myResult += myComponent.CreateProcess();
+						}
 
 						if (myResult.IsSuccess)
 						{

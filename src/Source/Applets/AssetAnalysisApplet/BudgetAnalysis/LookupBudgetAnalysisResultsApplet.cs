@@ -53,10 +53,10 @@ namespace Welririx.AssetManagement.AssetAnalysis
 						if(delComp !=null)
 						{
 							delComp.BudgetAnalysisKey = key;
-							myResult = delComp.LoadByKey();
+							myResult += delComp.LoadByKey();
 							if(myResult.IsSuccess && !myResult.IsNoDataFound)
 							{
-								myResult = delComp.Delete();
+								myResult += delComp.Delete();
 							}
 						}
 					}

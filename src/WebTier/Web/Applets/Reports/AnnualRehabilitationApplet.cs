@@ -242,8 +242,8 @@ namespace Welririx.AssetManagement.AssetAnalysis
                       int assetKey = Converter.CastToInt(row["COMPKEY"]);
                       IAsset compAsset = this.NewComponent<IAsset>();
                       compAsset.AssetKey = assetKey;
-                      myResult += compAsset.LoadByKey();
-                      if (myResult.IsSuccess && !myResult.IsNoDataFound)
+                      Result assetResult = compAsset.LoadByKey();
+                      if (assetResult.IsSuccess && !assetResult.IsNoDataFound)
                       {
                           assetID = compAsset.GetFormattedAssetID();
                           assetTypeDesc = compAsset.AssetType.Description;

@@ -50,7 +50,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			get
 			{
 				string data=null;
-				return data.ToString();
+				return data;
 			}
 			set
 			{
