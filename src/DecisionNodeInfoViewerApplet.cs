@@ -99,7 +99,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
             if (oModel != null)
             {
                 oModel.DecisionModelKey = iDecisionModelKey;
-                oResult = oModel.LoadByKey();
+                oResult += oModel.LoadByKey();
 
                 // Get the Decision Model Node 
                 if (oResult.IsSuccess)

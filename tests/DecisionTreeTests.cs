@@ -67,6 +67,10 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			Assert.Equal("OVERLAY Result-Benefit Result-Cost Result-Year", string.Join(" ", Grid("gResultActivities").Rows.Single().Cells.Select(c => c.Value)));
 			Host.Fire("OnResultActivityEdit", Grid("gResultActivities").Rows.Single().Key);
 			Assert.Equal("ResultActivityInfoViewer.aspx", View);
+			Host.Set("ebActivity", "NOSUCH");
+			Host.Fire("OnSaveResultActivity");
+			Assert.Equal("There is no activity with the code NOSUCH.", Host.ValidationMessages["ebActivity"]);
+			Assert.Equal("ResultActivityInfoViewer.aspx", View);
 			Host.Set("ebActivity", "MILLFILL");
 			Host.Fire("OnSaveResultActivity");
 			Assert.Equal("MILLFILL", Grid("gResultActivities").Rows.Single().Cells["gcActivity"].Value);

@@ -38,6 +38,9 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 		{
 			StartCurve("Pavement", "100", 0, 100, 10, 150);
 			Assert.Contains("150", Host.ValidationMessages["gPredictiveCurvePoints"]);
+			((IPredictiveCurvePoint)Grid("gPredictiveCurvePoints").Source.Cast<object>().First()).YValue = 120;
+			Host.Fire("OnRowChange");
+			Assert.Contains("120", Host.ValidationMessages["gPredictiveCurvePoints"]);
 			Host.Fire("OnSavePredictiveCurve");
 			Assert.Equal("CreatePredictiveCurve.aspx", View);
 			Assert.Equal(0L, Count("SELECT COUNT(*) FROM PredictiveCurve WHERE Name = 'Pavement'"));

@@ -28,9 +28,15 @@ namespace Welririx.AssetManagement.AssetAnalysis
 		[DBField] public IEventHandler TargetYearFormula { get; set; }
 		#endregion
 
-		/// <summary>The activity is picked by its code: find its key before saving.</summary>
-		public override Result Add() { ActivityKey.LoadByID(); return base.Add(); }
-		public override Result Update() { ActivityKey.LoadByID(); return base.Update(); }
+		/// <summary>The activity is picked by its code: find its key before saving; a code that names no activity is not saved.</summary>
+		public override Result Add() { Result r = FindActivity(); return r.IsSuccess ? base.Add() : r; }
+		public override Result Update() { Result r = FindActivity(); return r.IsSuccess ? base.Update() : r; }
+
+		private Result FindActivity()
+		{
+			Result r = ActivityKey.LoadByID();
+			return r.IsNoDataFound ? PredictiveCurve.Invalid("ActivityCode", "ActivityNotFound", ActivityKey.ActivityCode) : r;
+		}
 	}
 
 	/// <summary>The result activities of a node (NodeKey filters Load).</summary>

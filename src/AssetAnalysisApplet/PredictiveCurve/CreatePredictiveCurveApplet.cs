@@ -212,9 +212,9 @@ namespace Welririx.AssetManagement.AssetAnalysis
                         if ( l_tpnt != null )
                         {
                             l_result += l_tpnt.ValidatePoint();
-                            if (l_saveOK)
+                            if (l_result.IsSuccess)
                             {
-                                l_result = l_tpnt.Add();
+                                l_result += l_tpnt.Update();
                                 if (l_result.IsSuccess)
                                 {
                                     
@@ -266,9 +266,9 @@ namespace Welririx.AssetManagement.AssetAnalysis
             if (l_tpnt != null)
             {
                 l_result += l_tpnt.ValidatePoint();
-                if (l_saveOK)
+                if (l_result.IsSuccess)
                 {
-                    l_result = l_tpnt.Update();
+                    l_result += l_tpnt.Update();
                     if ( l_result.IsSuccess )
                     {
                     }

@@ -564,6 +564,10 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			{ 
 				return false; 
 			}
+			catch(OverflowException)
+			{
+				return false;
+			}
 		}
 
 		#endregion

@@ -99,7 +99,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                 }
                 else
                 {
-                    result = this.OpenModalWindow(PageUrl, 600, 486, sPopupTitle);
+                    result = this.OpenModalWindow(PageUrl, 600, 486, "");
                 }
 
                 this.SaveStateValue(m_STATE_OWNER, owner);
@@ -262,7 +262,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
             if (result.IsSuccess)
             {
-                methodAssocations.AssociatedEvents.Load();
+                result += methodAssocations.AssociatedEvents.Load();
                 foreach (IEventHandler evtHndlr in methodAssocations.AssociatedEvents)
                 {
                     DataRow newRow;

@@ -205,7 +205,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                                 string msg = LoadLocalString("ConstraintViolation");
 								result = Page.AddCommand(new CmdSetPageLevelMsg("", msg, true));
                             }
-                            else
+                            else if (result.IsSuccess)
                             {
                                 Page.AddCommand(new CmdSetPageLevelMsg("", ServerApplication.Strings.LoadLocalString("ModelDeleted",this), true));
                                 PerformSearch();

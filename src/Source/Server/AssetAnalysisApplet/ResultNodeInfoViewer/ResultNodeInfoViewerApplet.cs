@@ -138,7 +138,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
             if ( mTheDecisionModel != null )
             {
                 mTheDecisionModel.DecisionModelKey = iDecisionModelKey;
-                theResult = mTheDecisionModel.LoadByKey();
+                theResult += mTheDecisionModel.LoadByKey();
 
                 if ( theResult.IsSuccess )
                 {
@@ -286,9 +286,12 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 						oActivity.PrimaryKey = int.Parse(val[0].ToString());
 
-						oActivity.LoadByKey();
+						result = oActivity.LoadByKey();
 
-						result = oNode.ResultActivities.Add(oActivity);
+						if (result.IsSuccess && !result.IsNoDataFound)
+						{
+							result = oNode.ResultActivities.Add(oActivity);
+						}
 
 						GridState oResultActivitiesGridState =  (GridState)GetControlValueContaining( m_CONTROL_RESULTACTIVITIES_GRID );
 						result += oResultActivitiesGridState.Refresh(true);

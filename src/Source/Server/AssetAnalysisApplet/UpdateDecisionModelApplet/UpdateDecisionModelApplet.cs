@@ -66,7 +66,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			if ( mTheDecisionModel != null )
 			{
 				mTheDecisionModel.DecisionModelKey = iDecisionModelKey;
-				theResult = mTheDecisionModel.LoadByKey();
+				theResult += mTheDecisionModel.LoadByKey();
 
 				if ( theResult.IsSuccess )
 				{
