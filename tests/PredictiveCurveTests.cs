@@ -100,10 +100,10 @@ namespace Welririx.AssetManagement.AssetAnalysis.Tests
 			// As the viewer's buttons fire them: "InfoNextButtonClicked||false".
 			foreach (var step in new[] { "Previous:Step A:0,100", "Next:Step B:0,50 10,40", "Next:Step B:0,50 10,40", "Previous:Step A:0,100" })
 			{
-				var s = step.Split(':');
-				Host.Fire("Info" + s[0] + "ButtonClicked", "", "false");
-				Assert.Equal(s[1], ((EditBox)Host.CurrentPage.FindWxControl("EBName")).Text);
-				Assert.Equal(s[2], string.Join(" ", ChartPoints()));
+				var parts = step.Split(':');
+				Host.Fire("Info" + parts[0] + "ButtonClicked", "", "false");
+				Assert.Equal(parts[1], ((EditBox)Host.CurrentPage.FindWxControl("EBName")).Text);
+				Assert.Equal(parts[2], string.Join(" ", ChartPoints()));
 			}
 		}
 

@@ -38,12 +38,12 @@ namespace Welririx.UI.Web
 			{
 				var tp = page.WxControls().FirstOrDefault(c => c.ID == tab.Key) as TabPage;
 				if (tp == null) continue;
-				string ttext = File.ReadAllText(Path.Combine(webRoot, tab.Value.TrimStart('/')));
-				var tm = s_inherits.Match(ttext);
-				Type tt = tm.Success ? ServerApplication.FindType(tm.Groups[2].Value) : null;
-				Control uc = tt != null && !tt.IsAbstract && typeof(Control).IsAssignableFrom(tt) ? (Control)Activator.CreateInstance(tt) : new UserControl();
+				string tabText = File.ReadAllText(Path.Combine(webRoot, tab.Value.TrimStart('/')));
+				var tabMatch = s_inherits.Match(tabText);
+				Type tabType = tabMatch.Success ? ServerApplication.FindType(tabMatch.Groups[2].Value) : null;
+				Control uc = tabType != null && !tabType.IsAbstract && typeof(Control).IsAssignableFrom(tabType) ? (Control)Activator.CreateInstance(tabType) : new UserControl();
 				tp.Controls.Add(uc);
-				AddControls(uc, ttext);
+				AddControls(uc, tabText);
 			}
 			return page;
 		}

@@ -80,7 +80,7 @@ namespace Welririx.UI.Web
 		internal void RunCleanUp() { CleanUpStateSettings(); }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }
 		protected virtual void SaveStateSettings() { }
-		protected virtual void SaveStateSettings(bool b) { }
+		protected virtual void SaveStateSettings(bool final) { }
 		#endregion
 
 		#region Components
@@ -282,7 +282,7 @@ namespace Welririx.UI.Web
 	public class ContainedVisualApplet : VisualApplet
 	{
 		public virtual Result InitViewEx(object key, UserControlContainer container) { return Result.Success; }
-		public virtual Result InitViewEx(object key, UserControlContainer container, string s) { return InitViewEx(key, container); }
+		public virtual Result InitViewEx(object key, UserControlContainer container, string inspectionSource) { return InitViewEx(key, container); }
 		public virtual Result InitViewEx(object key, string id) { return SetViewPage(PageUrl); }
 		public virtual Result OnValidate() { return Result.Success; }
 	}
@@ -309,8 +309,8 @@ namespace Welririx.UI.Web
 			if (c != null) c.PrimaryKey = key;
 			return Result.Success;
 		}
-		public virtual Result InfoNextButtonClicked(object sender, bool b) { return StepRecord(1); }
-		public virtual Result InfoPreviousButtonClicked(object sender, bool b) { return StepRecord(-1); }
+		public virtual Result InfoNextButtonClicked(object sender, bool windowClosed) { return StepRecord(1); }
+		public virtual Result InfoPreviousButtonClicked(object sender, bool windowClosed) { return StepRecord(-1); }
 		/// <summary>Loads the next or previous search row's record into the viewer's component and shows the view again; at either end it stays.</summary>
 		private Result StepRecord(int step)
 		{
@@ -322,7 +322,7 @@ namespace Welririx.UI.Web
 			Result r = c.LoadByKey();
 			return r.IsSuccess ? r + SetViewPage(ViewUrl) : r;
 		}
-		public virtual Result InfoEditButtonClicked(string s) { return Result.Success; }
+		public virtual Result InfoEditButtonClicked(string editID) { return Result.Success; }
 		/// <summary>The add row of a grid bound to a child collection of the viewer's component: Handler="InfoAddGridRows|gridId".</summary>
 		public Result InfoAddGridRows(string gridId) { return AddGridRows(GetGridState(gridId)); }
 		protected virtual Result AddGridRows(GridState gs)

@@ -18,11 +18,11 @@ namespace Welririx.UI.Web.Controls
 			{
 				m_source = value;
 				if (HttpContext.Current != null) WebApplication.Start(HttpContext.Current);
-				string[] s = value.Split('|');
-				var records = (IComponentCollection)ServerApplication.NewComponent(s[0]);
+				string[] parts = value.Split('|');
+				var records = (IComponentCollection)ServerApplication.NewComponent(parts[0]);
 				records.Load();
 				Items.Add(new ListItem("", "0"));
-				foreach (IComponent c in records) Items.Add(new ListItem(Welririx.Core.Converter.CastToString(Binder.GetPath(c, s[1])), c.PrimaryKey.ToString()));
+				foreach (IComponent c in records) Items.Add(new ListItem(Welririx.Core.Converter.CastToString(Binder.GetPath(c, parts[1])), c.PrimaryKey.ToString()));
 			}
 		}
 	}

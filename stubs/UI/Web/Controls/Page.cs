@@ -188,7 +188,7 @@ namespace Welririx.UI.Web.Controls
 			if (!string.IsNullOrEmpty(applet))
 			{
 				var host = WebApplication.HostOf(Context);
-				var r = host.Launch(applet);
+				host.Launch(applet);
 				Response.Redirect(WebApplication.UrlOf(host), false);
 				Context.ApplicationInstance.CompleteRequest();
 			}

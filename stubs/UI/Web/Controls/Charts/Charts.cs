@@ -74,13 +74,13 @@ namespace Welririx.UI.Web.Controls.Charts
 			Axes(sb, L, T, W, H, x0, x1, y0, y1, XLabelFormat == XLabelFormatType.Integer ? "0" : "0.##");
 		}
 
-		private void Axes(StringBuilder sb, double L, double T, double W, double H, double x0, double x1, double y0, double y1, string fx)
+		private void Axes(StringBuilder sb, double L, double T, double W, double H, double x0, double x1, double y0, double y1, string xFormat)
 		{
 			sb.Append("<line x1=\"" + F(L) + "\" y1=\"" + F(T + H) + "\" x2=\"" + F(L + W) + "\" y2=\"" + F(T + H) + "\" stroke=\"#000\"/><line x1=\"" + F(L) + "\" y1=\"" + F(T) + "\" x2=\"" + F(L) + "\" y2=\"" + F(T + H) + "\" stroke=\"#000\"/>");
 			for (int k = 0; k <= 4; k++)
 			{
 				double xv = x0 + (x1 - x0) * k / 4, yv = y0 + (y1 - y0) * k / 4;
-				sb.Append("<text x=\"" + F(L + W * k / 4) + "\" y=\"" + F(T + H + 15) + "\" text-anchor=\"middle\" font-size=\"11\">" + xv.ToString(fx, CultureInfo.InvariantCulture) + "</text>");
+				sb.Append("<text x=\"" + F(L + W * k / 4) + "\" y=\"" + F(T + H + 15) + "\" text-anchor=\"middle\" font-size=\"11\">" + xv.ToString(xFormat, CultureInfo.InvariantCulture) + "</text>");
 				sb.Append("<text x=\"" + F(L - 5) + "\" y=\"" + F(T + H - H * k / 4) + "\" text-anchor=\"end\" font-size=\"11\">" + F(yv) + "</text>");
 			}
 			sb.Append("<text x=\"" + F(L + W / 2) + "\" y=\"" + F(T + H + 32) + "\" text-anchor=\"middle\">" + E(XLabel) + "</text>");
