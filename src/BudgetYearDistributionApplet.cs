@@ -21,8 +21,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 		protected override Result SetDefaultValues()
 		{
-			Result result = base.SetDefaultValues();
-			return result;
+			return base.SetDefaultValues();
 		}
 
 		protected override Result InitialLoad()
@@ -148,27 +147,27 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			if (result.IsSuccess)
 			{
 				XmlNodeList areaNodeList = doc.SelectNodes("//MEASUREMENTS/AREA/UNITSOFMEASURE/UOM");
-				string name2;
-				string value2;
-				foreach (XmlNode node in areaNodeList)
+				string areaName;
+				string areaValue;
+				foreach (XmlNode areaNode in areaNodeList)
 				{
-					value2 = node.Attributes["value"].Value;
-					name2 = global::Welririx.AssetManagement.AssetUnitsOfMeasure.GetLocalizedUOMName("AREA", node.Attributes["name"].Value);
-					if (name2 != "")
+					areaValue = areaNode.Attributes["value"].Value;
+					areaName = global::Welririx.AssetManagement.AssetUnitsOfMeasure.GetLocalizedUOMName("AREA", areaNode.Attributes["name"].Value);
+					if (areaName != "")
 					{
-						htArea.Add(value2, name2);
+						htArea.Add(areaValue, areaName);
 					}
 				}
 				XmlNodeList lengthNodeList = doc.SelectNodes("//MEASUREMENTS/LENGTH/UNITSOFMEASURE/UOM");
-				string name3;
-				string value3;
-				foreach (XmlNode node2 in lengthNodeList)
+				string lengthName;
+				string lengthValue;
+				foreach (XmlNode lengthNode in lengthNodeList)
 				{
-					value3 = node2.Attributes["value"].Value;
-					name3 = global::Welririx.AssetManagement.AssetUnitsOfMeasure.GetLocalizedUOMName("LENGTH", node2.Attributes["name"].Value);
-					if (name3 != "")
+					lengthValue = lengthNode.Attributes["value"].Value;
+					lengthName = global::Welririx.AssetManagement.AssetUnitsOfMeasure.GetLocalizedUOMName("LENGTH", lengthNode.Attributes["name"].Value);
+					if (lengthName != "")
 					{
-						htLength.Add(value3, name3);
+						htLength.Add(lengthValue, lengthName);
 					}
 				}
 				SaveStateValue("HT_AREA", htArea);
@@ -188,32 +187,32 @@ namespace Welririx.AssetManagement.AssetAnalysis
 		public Result OnNextClick()
 		{
 			Result result = Result.Success;
-			bool flag = true;
+			bool bValid = true;
 			string scaleValue = "";
 			int intBudgetAnalysisKey = 0;
 			if (base.ValidatePageControls())
 			{
 				intBudgetAnalysisKey = Converter.CastToInt(GetControlValue("ebBudgetAnalysisID"));
-				IBudgetAnalysis obj = (IBudgetAnalysis)NewComponent("Welririx.AssetManagement.AssetAnalysis.BudgetAnalysis");
-				obj.BudgetAnalysisKey = intBudgetAnalysisKey;
-				result = obj.LoadByKey();
+				IBudgetAnalysis budgetAnalysis = (IBudgetAnalysis)NewComponent("Welririx.AssetManagement.AssetAnalysis.BudgetAnalysis");
+				budgetAnalysis.BudgetAnalysisKey = intBudgetAnalysisKey;
+				result = budgetAnalysis.LoadByKey();
 				SaveStateValue("BUDGET_ANALYSIS_KEY", intBudgetAnalysisKey);
 				string sId;
 				if (result.IsSuccess && result.IsNoDataFound)
 				{
-					flag = false;
+					bValid = false;
 					sId = "InvalidBudgetAnalysisKey";
 					base.SetValidationMessage("ebBudgetAnalysisID", base.LoadLocalString(sId, new string[]
 					{
 						sId
 					}));
 				}
-				if (flag)
+				if (bValid)
 				{
 					scaleValue = (string)GetControlValue("ddbScaleValues");
 					if (scaleValue == "")
 					{
-						flag = false;
+						bValid = false;
 						sId = "ScaleValueRequired";
 						base.SetValidationMessage("ddbScaleValues", base.LoadLocalString(sId, new string[]
 						{
@@ -225,12 +224,12 @@ namespace Welririx.AssetManagement.AssetAnalysis
 						SaveStateValue("SCALE_VALUE", scaleValue);
 					}
 				}
-				if (flag && (scaleValue == "Length" || scaleValue == "Area"))
+				if (bValid && (scaleValue == "Length" || scaleValue == "Area"))
 				{
 					string sUnitOfMeasure = (string)GetControlValue("ddbUnitOfMeasure");
 					if (sUnitOfMeasure == "0")
 					{
-						flag = false;
+						bValid = false;
 						sId = "UOMRequired";
 						base.SetValidationMessage("ddbUnitOfMeasure", base.LoadLocalString(sId, new string[]
 						{
@@ -242,16 +241,16 @@ namespace Welririx.AssetManagement.AssetAnalysis
 						SaveStateValue("UOM", sUnitOfMeasure);
 					}
 				}
-				if (flag && (scaleValue == "Length" || scaleValue == "Area") && !this.HasSameAssetType(intBudgetAnalysisKey))
+				if (bValid && (scaleValue == "Length" || scaleValue == "Area") && !this.HasSameAssetType(intBudgetAnalysisKey))
 				{
-					flag = false;
+					bValid = false;
 					sId = "NotSameAssetType";
 					base.OpenMessageBox(base.LoadLocalString(sId, new string[]
 					{
 						sId
 					}));
 				}
-				if (flag && result.IsSuccess)
+				if (bValid && result.IsSuccess)
 				{
 					result = base.SetViewPage(base.PagePath + "/" + m_ViewChart);
 				}
@@ -284,16 +283,15 @@ namespace Welririx.AssetManagement.AssetAnalysis
 				bcOverall.Items.Add(new BarChart.BarChartItem());
 				bcOverall.Items.Add(new BarChart.BarChartItem());
 				this.SetupChart(scaleValue, bcOverall);
-				IBudgetAnalysis obj = (IBudgetAnalysis)NewComponent("Welririx.AssetManagement.AssetAnalysis.BudgetAnalysis");
-				obj.BudgetAnalysisKey = intBudgetAnalysisKey;
-				obj.LoadByKey();
-				result = obj.GetBudgetYearDistributionReportData(htArea, htLength, uom, scaleValue, ref dataValues, ref XLabelValues);
+				IBudgetAnalysis budgetAnalysis = (IBudgetAnalysis)NewComponent("Welririx.AssetManagement.AssetAnalysis.BudgetAnalysis");
+				budgetAnalysis.BudgetAnalysisKey = intBudgetAnalysisKey;
+				budgetAnalysis.LoadByKey();
+				result = budgetAnalysis.GetBudgetYearDistributionReportData(htArea, htLength, uom, scaleValue, ref dataValues, ref XLabelValues);
 				if (result.IsSuccess)
 				{
-					string[] array = XLabelValues;
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < XLabelValues.Length; i++)
 					{
-						string XAxisValue = array[i];
+						string XAxisValue = XLabelValues[i];
 						bcOverall.XLabels.Add(XAxisValue);
 					}
 					for (int j = 0; j < dataValues.GetLength(0); j++)
@@ -367,7 +365,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			}
 			else if (sScaleValue == "Cost")
 			{
-				((Chart.ChartVisualSettings)ch.VisualSettings).IsCurrency = true;
+				ch.VisualSettings.IsCurrency = true;
 			}
 			ch.YLabel = yAxisTitle;
 			sActFundedOnTime = "ActFundedOnTime";
@@ -414,16 +412,15 @@ namespace Welririx.AssetManagement.AssetAnalysis
 		private bool HasSameAssetType(int intBudgetAnalysisKey)
 		{
 			Result result = Result.Success;
-			bool flag = true;
+			bool bSameAssetType = true;
 			int intAssetType = 0;
-			IBudgetAnalysisResultCollection obj = (IBudgetAnalysisResultCollection)NewComponent("Welririx.AssetManagement.AssetAnalysis.BudgetAnalysisResultCollection");
-			obj.BudgetAnalysis = intBudgetAnalysisKey;
-			result = obj.Load();
-			bool result2;
+			IBudgetAnalysisResultCollection budgetAnalysisResults = (IBudgetAnalysisResultCollection)NewComponent("Welririx.AssetManagement.AssetAnalysis.BudgetAnalysisResultCollection");
+			budgetAnalysisResults.BudgetAnalysis = intBudgetAnalysisKey;
+			result = budgetAnalysisResults.Load();
 			if (result.IsSuccess && !result.IsNoDataFound)
 			{
-				intAssetType = ((IBudgetAnalysisResult)obj[0]).NeedsAnalysisResult.NeedsAnalysisSegment.Asset.AssetType.AssetType;
-				foreach (IBudgetAnalysisResult budgetAnalysisResult in obj)
+				intAssetType = budgetAnalysisResults[0].NeedsAnalysisResult.NeedsAnalysisSegment.Asset.AssetType.AssetType;
+				foreach (IBudgetAnalysisResult budgetAnalysisResult in budgetAnalysisResults)
 				{
 					int intNARKey = budgetAnalysisResult.NeedsAnalysisResult.NeedsAnalysisResultKey;
 					INeedsAnalysisResult nar = (INeedsAnalysisResult)NewComponent("Welririx.AssetManagement.AssetAnalysis.NeedsAnalysisResult");
@@ -442,20 +439,15 @@ namespace Welririx.AssetManagement.AssetAnalysis
 								int intTempAssetType = nas.Asset.AssetType.AssetType;
 								if (intTempAssetType != intAssetType)
 								{
-									flag = false;
+									bSameAssetType = false;
 									break;
 								}
 							}
 						}
 					}
 				}
-				result2 = flag;
 			}
-			else
-			{
-				result2 = flag;
-			}
-			return result2;
+			return bSameAssetType;
 		}
 	}
 }
