@@ -158,8 +158,8 @@ namespace Welririx.AssetManagement.AssetAnalysis
                   {
                       if (cell.Column.Bind != null && cell.Column.Bind.ToString().Length > 0 && cell.Column.Bind.ToString() == "BudgetAnalysisKey")
                       {
-                          int budgetAnalysisResultKey = Converter.CastToInt(cell.Value);
-                          this.SetControlValue("ebBudgetAnalysisResultID", budgetAnalysisResultKey);
+                          int budgetAnalysisKey = Converter.CastToInt(cell.Value);
+                          this.SetControlValue("ebBudgetAnalysisResultID", budgetAnalysisKey);
                           break;
                       }
                   }

@@ -134,7 +134,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 						result += oNeeds.Load(where);
 
-						foreach(INeedsAnalysisResult result1 in oNeeds)
+						foreach(INeedsAnalysisResult oNeed in oNeeds)
 						{
 							nNeedsCount ++;
 						}
@@ -147,7 +147,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 						result += oResults.Load();
 						
-						foreach(IBudgetAnalysisResult result1 in oResults)
+						foreach(IBudgetAnalysisResult oResult in oResults)
 						{
 							nResultCount ++;
 						}

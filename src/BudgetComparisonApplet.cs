@@ -157,7 +157,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
             if (ddb != null)
             {
                 IAssetTypeCollection oATColl = 
-                    (IAssetTypeCollection)ServerApplication.NewComponent<IAssetTypeCollection>();                                
+                    ServerApplication.NewComponent<IAssetTypeCollection>();                                
                 result += oATColl.Load();                
                 if (result.IsSuccess)
                 {
@@ -523,10 +523,10 @@ namespace Welririx.AssetManagement.AssetAnalysis
         private void SetupChart(IBudgetAnalysisCollection oBAColl, LineChart lineChart)
 		{
 			int i = 0;
-			((LineChart.LineChartItem)lineChart.Items[i++]).Label = "No Funding Case";
+			lineChart.Items[i++].Label = "No Funding Case";
 			foreach (IBudgetAnalysis oBA in oBAColl)
 			{
-				((LineChart.LineChartItem)lineChart.Items[i]).Label = 
+				lineChart.Items[i].Label = 
                     oBA.AssetBudgetDefinition.Description;
 				i++;
 			}

@@ -49,8 +49,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 		{
 			get
 			{
-				string data=null;
-				return data;
+				return null;
 			}
 			set
 			{
