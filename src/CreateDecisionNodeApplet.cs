@@ -218,8 +218,8 @@ namespace Welririx.AssetManagement.AssetAnalysis
                     int nSelectedEvnt = (int)GetStateValue(DecisionModelNodeFormulaPopupApplet.STATE_VARIABLE_SELECTED_FORMULA_KEY_STATE_ID);
                     if(nSelectedEvnt != 0) 
                         oDecisionModelNodeComp.DecisionFormula.HandlerKey = nSelectedEvnt;
-                    string nSelectedEvntName = (string)GetStateValue(DecisionModelNodeFormulaPopupApplet.STATE_VARIABLE_SELECTED_FORMULA_NAME_STATE_ID);
-                    this.SetControlValue(m_CONTROL_EDITBOX_DECISIONFORMULA, nSelectedEvntName);
+                    string sSelectedEvntName = (string)GetStateValue(DecisionModelNodeFormulaPopupApplet.STATE_VARIABLE_SELECTED_FORMULA_NAME_STATE_ID);
+                    this.SetControlValue(m_CONTROL_EDITBOX_DECISIONFORMULA, sSelectedEvntName);
 
                 }
             }
@@ -255,11 +255,11 @@ namespace Welririx.AssetManagement.AssetAnalysis
             {
                 if (child != null)
                 {
-                    int childDecimalModelKey = int.Parse(oGridState.SelectedKey.ToString());
-                    string childDecimalModelName = oGridState.SelectedRows[0].Cells["dispName"].Value.ToString();
+                    int iSelectedFormulaKey = int.Parse(oGridState.SelectedKey.ToString());
+                    string sSelectedFormulaName = oGridState.SelectedRows[0].Cells["dispName"].Value.ToString();
 
-                    this.SaveStateValue(DecisionModelNodeFormulaPopupApplet.STATE_VARIABLE_SELECTED_FORMULA_KEY_STATE_ID, childDecimalModelKey);
-                    this.SaveStateValue(DecisionModelNodeFormulaPopupApplet.STATE_VARIABLE_SELECTED_FORMULA_NAME_STATE_ID, childDecimalModelName);
+                    this.SaveStateValue(DecisionModelNodeFormulaPopupApplet.STATE_VARIABLE_SELECTED_FORMULA_KEY_STATE_ID, iSelectedFormulaKey);
+                    this.SaveStateValue(DecisionModelNodeFormulaPopupApplet.STATE_VARIABLE_SELECTED_FORMULA_NAME_STATE_ID, sSelectedFormulaName);
                 }
                 else
                 {

@@ -189,12 +189,12 @@ namespace Welririx.AssetManagement.AssetAnalysis
                     IDecisionModelNode oComponent = (IDecisionModelNode)CompList.GetByID(m_COMPLIST_NODE);
                     if (oComponent != null)
                     {
-                        IResultActivity oNewResult = Welririx.Core.ServerApplication.NewComponent<IResultActivity>();
-                        oNewResult.PrimaryKey = Int32.Parse(val[0].ToString());
+                        IResultActivity oNewActivity = Welririx.Core.ServerApplication.NewComponent<IResultActivity>();
+                        oNewActivity.PrimaryKey = Int32.Parse(val[0].ToString());
 
-                        oNewResult.Load();
+                        oNewActivity.Load();
 
-                        oResult = oComponent.ResultActivities.Add(oNewResult);
+                        oResult = oComponent.ResultActivities.Add(oNewActivity);
 
                         GridState oState = (GridState)GetControlValueContaining("gResultActivities");
                         oResult += oState.Refresh(true);

@@ -553,11 +553,11 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 			return lResult;
 		}
-		private bool IsNumeric(string x) 
+		private bool IsNumeric(string sValue) 
 		{ 
 			try
 			{
-				int.Parse(x); 
+				int.Parse(sValue); 
 				return true;
 			} 
 			catch(FormatException) 
@@ -587,7 +587,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			int iHighOrderNum = -1;
 			int iNextOrderNum = 0;
 			int iNumAdded = 0;
-			int iSiblingNodes = 0;
+			int iNextSiblingOrderNum = 0;
 			int iSaveCollKey = -1;
 			
 			foreach( IDecisionModelNode oNode in oModel.DecisionModelNodes )
@@ -611,18 +611,18 @@ namespace Welririx.AssetManagement.AssetAnalysis
 				iNextOrderNum = iLowOrderNum;
 				while ( iNextOrderNum <= iHighOrderNum )
 				{
-					iSiblingNodes = iHighOrderNum;
+					iNextSiblingOrderNum = iHighOrderNum;
 					if ( iNumAdded == lColl.Count )
 					{
 						break;
 					}
 					foreach ( IDecisionModelNode oCollNode in lColl ) 
 					{
-						if ( iSiblingNodes > oCollNode.OrderNumber && 
-							iSiblingNodes > iNextOrderNum && 
+						if ( iNextSiblingOrderNum > oCollNode.OrderNumber && 
+							iNextSiblingOrderNum > iNextOrderNum && 
 							oCollNode.OrderNumber > iNextOrderNum )
 						{
-							iSiblingNodes = oCollNode.OrderNumber;
+							iNextSiblingOrderNum = oCollNode.OrderNumber;
 						}
 						if ( oCollNode.OrderNumber == iNextOrderNum )
 						{
@@ -631,29 +631,29 @@ namespace Welririx.AssetManagement.AssetAnalysis
 							{
 								lbIsResultNode = true;
 							}
-							Welririx.Core.DecisionModel.DecisionModelNode lsTreeNode = new Welririx.Core.DecisionModel.DecisionModelNode( oCollNode.NodeID, oCollNode.DisplayName, lbIsResultNode );
+							Welririx.Core.DecisionModel.DecisionModelNode loTreeNode = new Welririx.Core.DecisionModel.DecisionModelNode( oCollNode.NodeID, oCollNode.DisplayName, lbIsResultNode );
 						    
-							if ( lsTreeNode != null )
+							if ( loTreeNode != null )
 							{
 								iNumAdded = iNumAdded + 1;
 								iSaveCollKey = oCollNode.NodeID;
-								lsTreeNode.IsInitiallyOpen = true;
+								loTreeNode.IsInitiallyOpen = true;
 								if ( bIsRootNode == true )
 								{
-									oViewer.RootChildren.Add(lsTreeNode);
+									oViewer.RootChildren.Add(loTreeNode);
 								}
 								else
 								{
-									oViewerBaseNode.Children.Add(lsTreeNode);
+									oViewerBaseNode.Children.Add(loTreeNode);
 								}
-								lResult += LoadViewerNodeBranch(oViewer, lsTreeNode, oModel, lsTreeNode.NodeId, false);
+								lResult += LoadViewerNodeBranch(oViewer, loTreeNode, oModel, loTreeNode.NodeId, false);
 							}
 						}
 					}
 					
-					if ( iSiblingNodes != iNextOrderNum )
+					if ( iNextSiblingOrderNum != iNextOrderNum )
 					{
-						iNextOrderNum = iSiblingNodes;
+						iNextOrderNum = iNextSiblingOrderNum;
 					}
 					else 
 					{
@@ -679,12 +679,12 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			IDecisionModel oModel = (IDecisionModel)CompList.GetByID(m_COMPLIST_MODEL);
 			if ( oModel != null )
 			{
-				int iNewNodeIndex = 2;
+				int iHighNodeId = 2;
 				foreach( IDecisionModelNode oNode in oModel.DecisionModelNodes )
 				{
-					if ( oNode.NodeID > iNewNodeIndex )
+					if ( oNode.NodeID > iHighNodeId )
 					{
-						iNewNodeIndex = oNode.NodeID;
+						iHighNodeId = oNode.NodeID;
 					}
 					if ( oNode.NodeID == iParentNodeId )
 					{
@@ -692,7 +692,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 					}
 				}
                 int iNewNodeID;
-                iNewNodeIndex = iNewNodeID = iNewNodeIndex + 1;
+                iHighNodeId = iNewNodeID = iHighNodeId + 1;
                 SaveStateValue(m_STATE_NODE_INDEX, iInsertIndex);
 				if ( bIsResultNodeType )
 				{
@@ -936,7 +936,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 				{
 					if ( iNewParentNodeId == 0 )
 					{
-						iNewParentNodeId = 1;
+						iNewParentNodeId = m_ROOT_ID;
 					}
 					lResult += oModel.NodeOrderNumberReorder(iNewParentNodeId);
 					lResult += oModel.NodeOrderNumberInsert(iNewParentNodeId, iInsertIndex + 1);
@@ -958,7 +958,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 					{
 						lResult += oModel.NodeOrderNumberReorder(iNewParentNodeId);
 					}
-					if ( lResult.IsSuccess && iNewParentNodeId != 1 )
+					if ( lResult.IsSuccess && iNewParentNodeId != m_ROOT_ID )
 					{
 						IDecisionModelNode oParentNode = NewComponent<IDecisionModelNode>();
 						oParentNode = FindNode(oModel, iNewParentNodeId);

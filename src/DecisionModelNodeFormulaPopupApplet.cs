@@ -51,9 +51,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
         protected override Result RetrieveStateSettings()
         {
-            Result result = base.RetrieveStateSettings();
-
-            return result;
+            return base.RetrieveStateSettings();
         }
 
         protected override void SaveStateSettings(bool final)

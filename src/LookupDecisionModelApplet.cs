@@ -199,7 +199,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                         if (result.IsSuccess && !result.IsNoDataFound)
                         {
                             result = model.Delete();
-                            if (!result.IsSuccess && result.Code == 6012)
+                            if (!result.IsSuccess && result.Code == SystemErrors.ERR_CONSTRAINT_VIOLATION)
                             {
                                 // A constraint violation error has occured
                                 string msg = LoadLocalString("ConstraintViolation");

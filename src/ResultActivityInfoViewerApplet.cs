@@ -374,27 +374,27 @@ namespace Welririx.AssetManagement.AssetAnalysis
 					// Deal with the Grid State in the popup
 					SavePopupSelectionToState((GridState)val[0]);
 
-					int nState = (int)GetStateValue("SelectedFormulaKeyStateID");
-					if (nState != 0)
+					int nSelectedFormulaKey = (int)GetStateValue("SelectedFormulaKeyStateID");
+					if (nSelectedFormulaKey != 0)
 				{
 					if (sControlName == ResultActivityInfoViewerApplet.m_CONTROL_BENEFITFORMULA)
 					{
-							oResultActivity.BenefitFormula.HandlerKey = nState;
+							oResultActivity.BenefitFormula.HandlerKey = nSelectedFormulaKey;
 						}
 						if (sControlName == ResultActivityInfoViewerApplet.m_CONTROL_COSTFORMULA)
 						{
-							oResultActivity.CostFormula.HandlerKey = nState;
+							oResultActivity.CostFormula.HandlerKey = nSelectedFormulaKey;
 					}
 					if (sControlName == ResultActivityInfoViewerApplet.m_CONTROL_TARGETYEARFORMULA)
 					{
-							oResultActivity.TargetYearFormula.HandlerKey = nState;
+							oResultActivity.TargetYearFormula.HandlerKey = nSelectedFormulaKey;
 					}
 					}
 
-					string sValue = (string)GetStateValue("SelectedFormulaNameStateID");
+					string sSelectedFormulaName = (string)GetStateValue("SelectedFormulaNameStateID");
 
 					// update the screen
-					this.SetControlValue(sControlName, sValue);
+					this.SetControlValue(sControlName, sSelectedFormulaName);
 				}
 			}
 			catch (System.Exception e)

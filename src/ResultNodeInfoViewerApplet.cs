@@ -133,12 +133,12 @@ namespace Welririx.AssetManagement.AssetAnalysis
             SaveStateValue( m_STATE_PARENT_NAME, sParentName );
             SaveStateValue( m_STATE_NODE_ERRORS, sNodeErrors );
 
-            IDecisionModel mTheDecisionModel = (IDecisionModel)NewComponent( m_COMPONENT_MODEL );
+            IDecisionModel theDecisionModel = (IDecisionModel)NewComponent( m_COMPONENT_MODEL );
 
-            if ( mTheDecisionModel != null )
+            if ( theDecisionModel != null )
             {
-                mTheDecisionModel.DecisionModelKey = iDecisionModelKey;
-                theResult += mTheDecisionModel.LoadByKey();
+                theDecisionModel.DecisionModelKey = iDecisionModelKey;
+                theResult += theDecisionModel.LoadByKey();
 
                 if ( theResult.IsSuccess )
                 {

@@ -61,12 +61,12 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 			theResult = InitView();
 
-			IDecisionModel mTheDecisionModel = (IDecisionModel)CompList.GetByID( m_COMPLIST_MODEL );
+			IDecisionModel theDecisionModel = (IDecisionModel)CompList.GetByID( m_COMPLIST_MODEL );
 
-			if ( mTheDecisionModel != null )
+			if ( theDecisionModel != null )
 			{
-				mTheDecisionModel.DecisionModelKey = iDecisionModelKey;
-				theResult += mTheDecisionModel.LoadByKey();
+				theDecisionModel.DecisionModelKey = iDecisionModelKey;
+				theResult += theDecisionModel.LoadByKey();
 
 				if ( theResult.IsSuccess )
 				{
@@ -97,9 +97,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 		public Result OnClose()
 		{
-			Result theResult = CloseModalView(true);
-
-			return theResult;
+			return CloseModalView(true);
 		}
 
 		public Result OnSaveDecisionModel()
