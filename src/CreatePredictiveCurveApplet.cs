@@ -158,45 +158,42 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
             if  (CompList  != null ) 
             {
-                GridState l_tParams;
-                l_tParams = (GridState)GetControlValueContaining("gPredictiveCurvePoints");
+                GridState l_gridState;
+                l_gridState = (GridState)GetControlValueContaining("gPredictiveCurvePoints");
 
-                if ( l_tParams != null )
+                if ( l_gridState != null )
                 {
                     //- parse out the selected row's key 
-                    if ( l_tParams.SelectedKey is string  )
+                    if ( l_gridState.SelectedKey is string  )
                     {
-                        string s = (string)l_tParams.SelectedKey;
-                        if (s != null &&  s.Length > 0 )
-                            l_pointKey = int.Parse(s);
+                        string l_selectedKey = (string)l_gridState.SelectedKey;
+                        if (l_selectedKey != null &&  l_selectedKey.Length > 0 )
+                            l_pointKey = int.Parse(l_selectedKey);
                     }
-                    else if ( l_tParams.SelectedKey is int )
+                    else if ( l_gridState.SelectedKey is int )
                     {
-                        l_pointKey = (int)l_tParams.SelectedKey;
+                        l_pointKey = (int)l_gridState.SelectedKey;
                     }
 
                     //- If adding a new row, pull out the parameters the user's entered
                     if (l_pointKey == 0)
                     {
-                        GridState.GridRow l_addedRow;
-                        foreach (GridState.GridRow row in l_tParams.AddedRows ) //gets a collection of dataRows
+                        foreach (GridState.GridRow l_addedRow in l_gridState.AddedRows ) //gets a collection of dataRows
                         {
-                            l_addedRow = (GridState.GridRow)row;
-
-                            foreach (GridState.GridCell l_value in l_addedRow.Cells)	
+                            foreach (GridState.GridCell l_cell in l_addedRow.Cells)	
                             {
-                                if (l_value.Column.ID == "gcPointsKey")
+                                if (l_cell.Column.ID == "gcPointsKey")
                                 {
-                                    l_pointKey =  int.Parse(l_value.Value.ToString());
+                                    l_pointKey =  int.Parse(l_cell.Value.ToString());
                                 }
-                                if (l_value.Column.ID == "gcXValue")
+                                if (l_cell.Column.ID == "gcXValue")
                                 {
-                                    l_XVal =  int.Parse(l_value.Value.ToString());
+                                    l_XVal =  int.Parse(l_cell.Value.ToString());
                                 }
 
-                                if (l_value.Column.ID == "gcYValue")
+                                if (l_cell.Column.ID == "gcYValue")
                                 {
-                                    l_YVal =  int.Parse(l_value.Value.ToString());
+                                    l_YVal =  int.Parse(l_cell.Value.ToString());
                                 }
                             }
                         }
@@ -240,7 +237,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                                 }
                                 //- accept edits to the new rows, otherwise the grid will
                                 //  have some left over code making things confusing
-                                l_tParams.AcceptEdits();
+                                l_gridState.AcceptEdits();
                             }
                         }
                     }

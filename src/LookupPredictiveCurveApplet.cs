@@ -88,7 +88,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 					if (curve != null)
 					{
-						((IPredictiveCurveBase)curve).PredictiveCurveKey = curKey;
+						curve.PredictiveCurveKey = curKey;
 						result = curve.LoadByKey();
 
 						if (result.IsSuccess && !result.IsNoDataFound)

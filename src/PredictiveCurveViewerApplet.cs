@@ -1,4 +1,3 @@
-using System.Collections;
 using Welririx.Search;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
@@ -67,12 +66,12 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			Result result = Result.Success;
 
 			result = InitInfoViewer(PredictiveCurveKey, m_CURVE);
-			IPredictiveCurve view = (IPredictiveCurve) CompList.GetByID(m_CURVE);
+			IPredictiveCurve curve = (IPredictiveCurve) CompList.GetByID(m_CURVE);
 
-			if (view != null)
+			if (curve != null)
 			{
-				view.PredictiveCurveKey = PredictiveCurveKey;
-				result += view.LoadByKey();
+				curve.PredictiveCurveKey = PredictiveCurveKey;
+				result += curve.LoadByKey();
 
 				if (result.IsSuccess)
 				{
@@ -236,7 +235,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                 chart.MaxValue = curve.MaxYValue;
                 LineChart.LineChartItem grChart = new LineChart.LineChartItem();
 				chart.Items.Add(grChart);
-                foreach (IPredictiveCurvePoint point in (IEnumerable)points)
+                foreach (IPredictiveCurvePoint point in points)
 				{
                     grChart.Points.Add(new double[] { point.XValue, point.YValue });
 				}
