@@ -103,29 +103,28 @@ namespace Welririx.AssetManagement.AssetAnalysis
         {
             Core.Result res = Core.Result.Success;
             int ViewYear = (int)GetStateValue("_CurrentViewYear");
-            Grid g = (Grid)FindControl("gYears");
-            if (g != null)
+            Grid gYears = (Grid)FindControl("gYears");
+            if (gYears != null)
             {
                 string ViewYearMessage = "ViewYear";
                 for (int i = 1; i <= NumOfYears; i++)
                 {
                     string RowID = "";
                     //Add a row into the grid with the year # as the key
-                    RowID = g.AddRow(i);
+                    RowID = gYears.AddRow(i);
                     if (RowID != null && RowID.Length > 0)
                     {
-                        string msg = ViewYearMessage;
                         string YearName;
 
-                        YearName = this.LoadLocalString(msg, i.ToString());
+                        YearName = this.LoadLocalString(ViewYearMessage, i.ToString());
 
-                        res += g.SetCellData(RowID, "gcYearKey", i);
-                        res += g.SetCellData(RowID, "gcYearName", YearName);
+                        res += gYears.SetCellData(RowID, "gcYearKey", i);
+                        res += gYears.SetCellData(RowID, "gcYearName", YearName);
 
                         //Now, preselect the years following the view year
                         if (i > ViewYear)
                         {
-                            g.State.SelectRowByKey(i, true);
+                            gYears.State.SelectRowByKey(i, true);
 
                         }
                     }
@@ -174,19 +173,19 @@ namespace Welririx.AssetManagement.AssetAnalysis
                     foreach (IAssetBudgetCategory oAssetBudgetCategory in colBudgetCat)
                     {
 
-                        int iBudgetKey = oAssetBudgetCategory.AssetBudgetCategoryKey;
+                        int iCategoryKey = oAssetBudgetCategory.AssetBudgetCategoryKey;
                         string RowID = "";
-                        RowID = gsCategories.AddRow(iBudgetKey);
+                        RowID = gsCategories.AddRow(iCategoryKey);
                         if (RowID != null && RowID.Length > 0)
                         {
                             //Now insert data into the grid
-                            res += gsCategories.SetCellData(RowID, "gcKey", iBudgetKey);
+                            res += gsCategories.SetCellData(RowID, "gcKey", iCategoryKey);
                             res += gsCategories.SetCellData(RowID, "gcName", oAssetBudgetCategory.Name);
                             res += gsCategories.SetCellData(RowID, "gcAmount", oAssetBudgetCategory.BudgetAmount);
                             res += gsCategories.SetCellData(RowID, "gcCatOrder", oAssetBudgetCategory.CategoryOrder);
 
                             //Also, highlight all categories
-                            gsCategories.SelectRowByKey(iBudgetKey, true);
+                            gsCategories.SelectRowByKey(iCategoryKey, true);
                         }
                     }
 

@@ -339,7 +339,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                             objCategoryLoad.BudgetYear = objCategory.BudgetYear;
 
                             // Attempt to load the Budget Category.
-                            objResult = (Welririx.Core.Result)objCategoryLoad.LoadByID();
+                            objResult = objCategoryLoad.LoadByID();
 
                             // If any other record was retrieved other than the current 
                             if (objResult.IsSuccess && !objResult.IsNoDataFound)
@@ -387,7 +387,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
                             objCategoryLoad.BudgetYear = objCategory.BudgetYear;
 
                             // Attempt to load the Budget.
-                            objResult = (Welririx.Core.Result)objCategoryLoad.LoadByID();
+                            objResult = objCategoryLoad.LoadByID();
 
                             // If any other record was retrieved other than the current 
                             if (objResult.IsSuccess && !objResult.IsNoDataFound
@@ -479,22 +479,22 @@ namespace Welririx.AssetManagement.AssetAnalysis
         /// <summary>
         /// Event Handler for the child applet.
         /// </summary>
-        /// <param name="obj">
+        /// <param name="vals">
         /// Object containing arguements.
         /// </param>
         /// <returns>
         /// A <see cref="Welririx.Core.Result"/> object.
         /// </returns>
-        public Result AddEventHandler(params object[] obj)
+        public Result AddEventHandler(params object[] vals)
         {
             // initialize the result.
             Result objResult = Result.Success;
 
             // proceed only when the number of argument is at least one.
-            if (obj.Length > 0)
+            if (vals.Length > 0)
             {
                 // came back from Event Handler selection, check if states are single
-                Welririx.UI.Web.Controls.GridState objGridState = (Welririx.UI.Web.Controls.GridState)obj[0];
+                Welririx.UI.Web.Controls.GridState objGridState = (Welririx.UI.Web.Controls.GridState)vals[0];
 
                 // Get the Component under the ID AssetBudgetCategory..
                 IAssetBudgetCategory objCategory =
@@ -510,18 +510,18 @@ namespace Welririx.AssetManagement.AssetAnalysis
                         "gridHandlerKey").Value);
 
                     // Get the event handler name.
-                    objResult = (Welririx.Core.Result)
+                    objResult =
                         objCategory.FundingFormula.Load();
 
                 } // if ( objCategory != null )
 
-            } // if ( obj.Length > 0 )
+            } // if ( vals.Length > 0 )
 
 
             // Return the result.
             return objResult;
 
-        }  // public Result AddEventHandler( params object [] obj)
+        }  // public Result AddEventHandler( params object [] vals)
 
 
         #region Class Members
