@@ -64,16 +64,16 @@ public class PresentConditionApplet : VisualApplet
 	{
 		get
 		{
-			List<string> c = new List<string>();
-			c.Add( StateValue_Asset_Group );
-			c.Add( StateValue_Asset_Type );
-            c.Add( StateValue_Deteriorated );
-			c.Add( StateValue_HT_Area );
-			c.Add( StateValue_HT_Length );
-			c.Add( StateValue_Index );
-			c.Add( StateValue_Scale_Value );
-			c.Add( StateValue_UnitOfMeasure );
-			return c;
+			List<string> values = new List<string>();
+			values.Add( StateValue_Asset_Group );
+			values.Add( StateValue_Asset_Type );
+            values.Add( StateValue_Deteriorated );
+			values.Add( StateValue_HT_Area );
+			values.Add( StateValue_HT_Length );
+			values.Add( StateValue_Index );
+			values.Add( StateValue_Scale_Value );
+			values.Add( StateValue_UnitOfMeasure );
+			return values;
 		}
 	}
 
@@ -280,7 +280,7 @@ public class PresentConditionApplet : VisualApplet
         string scaleLabelProperty = "";
         ch.Title = LoadLocalString("GraphTitle");
 
-        object scaleLabel = GetStateValue(StateValue_UnitOfMeasure);
+        object unitOfMeasure = GetStateValue(StateValue_UnitOfMeasure);
         Hashtable htArea = (Hashtable)GetStateValue(StateValue_HT_Area);
         Hashtable htLength = (Hashtable)GetStateValue(StateValue_HT_Length);
 
@@ -327,9 +327,9 @@ public class PresentConditionApplet : VisualApplet
 		if (sScaleValue == Control_DropDownBox_ScaleValues_Length)
 		{
 			string UOM = "Feet";
-			if ((string)scaleLabel != "" && (string)scaleLabel != "Feet")
+			if ((string)unitOfMeasure != "" && (string)unitOfMeasure != "Feet")
 			{
-				UOM = (string)scaleLabel;
+				UOM = (string)unitOfMeasure;
 				UOM = (string)htLength[UOM];
 			}
 
@@ -338,9 +338,9 @@ public class PresentConditionApplet : VisualApplet
         else if (sScaleValue == Control_DropDownBox_ScaleValues_Area)
         {
 			string UOM = "Square Feet";
-			if ((string)scaleLabel != "" && (string)scaleLabel != "Square Feet")
+			if ((string)unitOfMeasure != "" && (string)unitOfMeasure != "Square Feet")
 			{
-				UOM = (string)scaleLabel;
+				UOM = (string)unitOfMeasure;
 				UOM = (string)htArea[UOM];
 			}
 
@@ -352,7 +352,7 @@ public class PresentConditionApplet : VisualApplet
     {
         Result res = Result.Success;
 
-        double[,] result = new double[1, 1];
+        double[,] chartData = new double[1, 1];
         string[] xLabels = new string[1];
 		int assetType = 0;
 		string assetGroup = "";
@@ -400,7 +400,7 @@ public class PresentConditionApplet : VisualApplet
             ag.AssetGroupID = assetGroup;
             ag.LoadByID();
 			
-			res = ag.GetPresentConditionReportData(htArea, htLength, UOM, assetType, sScaleValue, sIndex, blnDeteriorating_Type, out result, out xLabels);
+			res = ag.GetPresentConditionReportData(htArea, htLength, UOM, assetType, sScaleValue, sIndex, blnDeteriorating_Type, out chartData, out xLabels);
 
 			if(res.IsSuccess)
 			{
@@ -409,11 +409,11 @@ public class PresentConditionApplet : VisualApplet
 					ch.XLabels.Add(xlabel);
 				}
 
-				for (int j = 0; j < result.GetLength(0); j++)
+				for (int j = 0; j < chartData.GetLength(0); j++)
 				{
-					for (int i = 0; i < result.GetLength(1); i++)
+					for (int i = 0; i < chartData.GetLength(1); i++)
 					{
-						ch.Items[i].Values.Add(result[j,i]);
+						ch.Items[i].Values.Add(chartData[j,i]);
 					}
 				} 
 			}
