@@ -67,7 +67,7 @@ namespace Welririx.UI.Web
 					continue;
 				}
 				Type ct = tag.Groups[2].Value == "wx" ? typeof(Grid).Assembly.GetType("Welririx.UI.Web.Controls." + name) ?? typeof(Grid).Assembly.GetType("Welririx.UI.Web.Controls.Charts." + name)
-					: typeof(Control).Assembly.GetType("global::System.Web.UI.WebControls." + name);
+					: typeof(Control).Assembly.GetType("System.Web.UI.WebControls." + name);
 				if (ct == null) continue;
 				var c = (Control)Activator.CreateInstance(ct);
 				foreach (var a in attrs)
