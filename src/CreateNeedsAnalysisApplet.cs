@@ -798,7 +798,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 					{
 						if (CheckForDuplicate(oNA, Converter.CastToInt(item)))
 						{
-							INeedsAnalysisGroup NAGroup		= (INeedsAnalysisGroup)((IComponentCollection)(oNA.NeedsAnalysisGroup)).NewChild();
+							INeedsAnalysisGroup NAGroup		= (INeedsAnalysisGroup)oNA.NeedsAnalysisGroup.NewChild();
 							if (item != null && NAGroup.AssetGroup != null)
 							{
 								NAGroup.AssetGroup.GroupKey	= Converter.CastToInt(item);
@@ -927,31 +927,31 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 		private bool CheckForDuplicate(INeedsAnalysis oNeedsAnalysis, int AddingAssetGroupKey)
 		{
-			bool alreadyExist			= true;
+			bool bNotAdded			= true;
 			//now check all existing assets in the group to see if they have already been added
 			foreach (INeedsAnalysisGroup oNAGroup in oNeedsAnalysis.NeedsAnalysisGroup)
 			{
 				if (oNAGroup.AssetGroup.GroupKey == AddingAssetGroupKey)
 				{
-					alreadyExist		= false;
+					bNotAdded		= false;
 					break;
 				}
 			}
-			return alreadyExist;
+			return bNotAdded;
 		}
 		private bool CheckForDuplicate(INeedsAnalysis oNeedsAnalysis, string AddingFeatType)
 		{
-			bool alreadyExist			= true;
+			bool bNotAdded			= true;
 			//now check all existing Featuress in the needsanalysis to see if they have already been added
 			foreach (INeedsAnalysisFeat oNAFeat in oNeedsAnalysis.NeedsAnalysisFeature)
 			{
 				if (oNAFeat.FeatureType.ToString() == AddingFeatType.ToString())
 				{
-					alreadyExist		= false;
+					bNotAdded		= false;
 					break;
 				}
 			}
-			return alreadyExist;
+			return bNotAdded;
 		}
 
 		private string GetControlName(string sName)
@@ -975,9 +975,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 		{
 			double iCurrentFromMultiplier				= (double)GetStateValue("CurrentFromUnitOfMeasure");
 			double iCurrentDestinationUOM				= (double)GetControlValue("EBLength");
-			double iFeetOfLength						= iCurrentDestinationUOM * iCurrentFromMultiplier;
-
-			return iFeetOfLength;
+			return iCurrentDestinationUOM * iCurrentFromMultiplier;
 		}
 	} //Close class
 } //Close namespace

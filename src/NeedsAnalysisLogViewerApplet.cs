@@ -140,19 +140,19 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 			Result result = Result.Success;
 
-			INeedsAnalysisResult result2do = (INeedsAnalysisResult)CompList.GetByID(m_NARESULT);
-			int assetKey = result2do.NeedsAnalysisSegment.Asset.AssetKey;
+			INeedsAnalysisResult iNAResult = (INeedsAnalysisResult)CompList.GetByID(m_NARESULT);
+			int assetKey = iNAResult.NeedsAnalysisSegment.Asset.AssetKey;
 
 			if (assetKey <= 1)
 				return result;
-			if (result2do.NeedsAnalysisSegment.Asset.AssetType.AssetType != 100)
+			if (iNAResult.NeedsAnalysisSegment.Asset.AssetType.AssetType != 100)
 			{
 				result = CallChildApplet("Welririx.AssetManagement.AssetInfoViewerApplet", null, assetKey, true);
 			}
 			else
 			{
-				result = CallChildApplet("Welririx.AssetManagement.Roadway.RoadwayInfoViewerApplet", null, assetKey, result2do.NeedsAnalysisSegment.Asset.LinearFromFeet,
-					result2do.NeedsAnalysisSegment.Asset.LinearToFeet, true, true);
+				result = CallChildApplet("Welririx.AssetManagement.Roadway.RoadwayInfoViewerApplet", null, assetKey, iNAResult.NeedsAnalysisSegment.Asset.LinearFromFeet,
+					iNAResult.NeedsAnalysisSegment.Asset.LinearToFeet, true, true);
 			}
 
 			return result;

@@ -22,10 +22,10 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			return base.InitView(true, true, PageUrl);
 		}
 
-		public Result InitView(bool key)
+		public Result InitView(bool multiSelect)
 		{
 			Result result = Result.Success;
-			m_MultiSelect = key;
+			m_MultiSelect = multiSelect;
 			result = InitView();
 			return result;
 		}

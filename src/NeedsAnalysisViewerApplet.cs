@@ -166,7 +166,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
       l_filters.Add(new IDOperativeByCommonID("AssetManagement.AssetAnalysis", "NeedsAnalysisResult.NeedsAnalysisSegment.NeedsAnalysis",
         ComparisonOperator.Equal, l_na.NeedsAnalysisKey));
       l_filters.Add(new IDOperativeByCommonID("AssetManagement.AssetAnalysis", "NeedsAnalysisResult.Failed", ComparisonOperator.Equal, "N"));
-      l_result += l_results.Load((DBOperativeCollection)null, l_filters, l_sorts, true, true, MappingScope.All);
+      l_result += l_results.Load(null, l_filters, l_sorts, true, true, MappingScope.All);
 
       return l_result;
     }
@@ -210,7 +210,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
       l_filters.Add(new IDOperativeByCommonID("AssetManagement.AssetAnalysis", "NeedsAnalysisResult.NeedsAnalysisSegment.NeedsAnalysis",
         ComparisonOperator.Equal, l_na.NeedsAnalysisKey));
       l_filters.Add(new IDOperativeByCommonID("AssetManagement.AssetAnalysis", "NeedsAnalysisResult.Failed", ComparisonOperator.Equal, "Y"));
-      l_result += l_results.Load((DBOperativeCollection)null, l_filters, l_sorts, true, true, MappingScope.All);
+      l_result += l_results.Load(null, l_filters, l_sorts, true, true, MappingScope.All);
 
       return l_result;
     }

@@ -19,8 +19,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 		protected override Result SetDefaultValues() 
 		{
-			Result result = base.SetDefaultValues();
-			return result;
+			return base.SetDefaultValues();
 		}
 
 		protected override Result InitialLoad()
@@ -80,8 +79,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 		public Result OnPreviousClick()
 		{
-			Result result = SetViewPage(PagePath + "/" + m_Page);
-			return result;
+			return SetViewPage(PagePath + "/" + m_Page);
 		}
 		
 		public Result OnNextClick()
@@ -163,7 +161,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 			ChartControl cht = (ChartControl)FindControl("TargetYearDistributionChart");
 			if( cht != null )
 			{
-				double[,] dbl = new double[1,1];
+				double[,] dValues = new double[1,1];
 				string[] sLabels = new string[1];
 				int intNAKey = (int)this.GetStateValue("NEED_ANALYSIS_ID");
 				string sScaleValue = (string)this.GetStateValue("SCALE_VALUE");
@@ -171,31 +169,31 @@ namespace Welririx.AssetManagement.AssetAnalysis
 				Hashtable htArea = (Hashtable)this.GetStateValue("HT_AREA");
 				Hashtable htLength = (Hashtable)this.GetStateValue("HT_LENGTH");
 
-				BarChart PresentConditionBarChart = new BarChart();
-				cht.Chart = PresentConditionBarChart;
-				PresentConditionBarChart.Items.Add(new BarChart.BarChartItem());
+				BarChart TargetYearBarChart = new BarChart();
+				cht.Chart = TargetYearBarChart;
+				TargetYearBarChart.Items.Add(new BarChart.BarChartItem());
 				
 				string sUnit = (string)this.GetStateValue("UOM");
-				this.SetupChartFormat(sScaleValue, sUnit, PresentConditionBarChart);				
+				this.SetupChartFormat(sScaleValue, sUnit, TargetYearBarChart);				
 
 				INeedsAnalysis objNeedsAnalysis = (INeedsAnalysis) NewComponent( "Welririx.AssetManagement.AssetAnalysis.NeedsAnalysis" );
 				objNeedsAnalysis.NeedsAnalysisKey = intNAKey;
 				objNeedsAnalysis.LoadByKey();
 
-				result = objNeedsAnalysis.GetTargetYearDistributionReportData(htArea, htLength, sUOM, sScaleValue, ref dbl, ref sLabels);
+				result = objNeedsAnalysis.GetTargetYearDistributionReportData(htArea, htLength, sUOM, sScaleValue, ref dValues, ref sLabels);
 				
 				if(result.IsSuccess)
 				{
 					foreach (string s in sLabels) 
 					{
-						PresentConditionBarChart.XLabels.Add(s);
+						TargetYearBarChart.XLabels.Add(s);
 					}
 
-					for(int i=0;i<dbl.GetLength(0); i++) 
+					for(int i=0;i<dValues.GetLength(0); i++) 
 					{			
-						for(int j=0; j<dbl.GetLength(1); j++) 
+						for(int j=0; j<dValues.GetLength(1); j++) 
 						{
-							PresentConditionBarChart.Items[j].Values.Add( dbl[i,j] );
+							TargetYearBarChart.Items[j].Values.Add( dValues[i,j] );
 						}
 					}
 				}

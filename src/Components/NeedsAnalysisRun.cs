@@ -72,9 +72,9 @@ namespace Welririx.AssetManagement.AssetAnalysis
 				{ "Age", Math.Round(asset.Age, 2) },
 				{ "Usage", asset.Usage }
 			};
-			foreach (DataRow i in SqlDatabase.Query("SELECT i.InspectionIndex, v.CurrentValue FROM AssetIndexValue v JOIN AssetInspectionIndex i"
+			foreach (DataRow row in SqlDatabase.Query("SELECT i.InspectionIndex, v.CurrentValue FROM AssetIndexValue v JOIN AssetInspectionIndex i"
 				+ " ON i.AssetInspectionIndexKey = v.AssetInspectionIndexKey WHERE v.AssetKey = @p0 AND v.CurrentValue IS NOT NULL", asset.AssetKey).Rows)
-				v[(string)i[0]] = Converter.CastToDouble(i[1]);
+				v[(string)row[0]] = Converter.CastToDouble(row[1]);
 			return v;
 		}
 		#endregion
