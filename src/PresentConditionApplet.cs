@@ -79,9 +79,7 @@ public class PresentConditionApplet : VisualApplet
 
 	protected override Result SetDefaultValues()
 	{
-        Result res = base.SetDefaultValues();
-
-        return res;   
+        return base.SetDefaultValues();
 	}
 
 	protected override Result InitialLoad()

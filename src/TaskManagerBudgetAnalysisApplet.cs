@@ -67,9 +67,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
 		protected override Result SetDefaultValues()
 		{
-			Result result = base.SetDefaultValues();
-			
-			return result;
+			return base.SetDefaultValues();
 		}
       		
 		public override Result InitViewEx(object key, UserControlContainer ucc)

@@ -32,9 +32,7 @@ namespace Welririx.AssetManagement.AssetAnalysis
 
         protected override Result SetDefaultValues()
         {
-            Result l_result = base.SetDefaultValues();
-
-            return l_result;
+            return base.SetDefaultValues();
         }
 
         public override Result InitViewEx(object key, UserControlContainer ucc)
